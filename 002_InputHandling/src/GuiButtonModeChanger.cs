@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GuiButtonModeChanger : GuiButtons
+{
+	public GameModeSelector.MODE desiredModeOnClick;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class ScoreLevelInfo {
+    public int minBallsNeeded;
+    public float bestTimePossible;
+}
