@@ -86,7 +86,7 @@ public class AuthorizationProtocolCoordinator : MonoBehaviour
     private void RunAuthorizationProcess()
     {
         displayname = OnAuthorizationProtocolRequestedDisplayname();
-        if (socialAuthenticator.playerSocialPlatformStatus == SOCIAL_PLATFORM_STATUS.AUTHORIZED)
+        if (socialAuthenticator.playerSocialPlatformStatus == SocialAuthenticator.PlayerSocialStatus.LINKED)
         {
             authenticator.AuthorizePlayerGPGS(displayname);
         }

@@ -5,7 +5,7 @@ using UnityEngine;
 using SYDANO;
 using System.Collections;
 
-public class EditorComponentTerrain : EditorComponent, ITouchLong
+public class EditorComponentTerrain : EditorComponent, ITouch, ITouchLong
 {
     [Header("Functional")]
     public Vector3 initialStaticOffset;

@@ -72,13 +72,13 @@ public class EditorModeController : MonoBehaviour
 		if (framesCounter < framesDelay) return;
 		foreach (var mTransform in movementTransform)
 		{
-			if(IsInteractingWithSelf(touchPosition) && MainReferences.GameModeSelector.currentMode == GameMode.EDITOR && isTouching == false)
+			if(IsInteractingWithSelf(touchPosition) && MainReferences.GameModeSelector.currentMode == GameModeSelector.MODE.EDIT && isTouching == false)
 			{
 				isTouching = true;
 				initialDeltaPosition = mTransform.position - touchPosition;
 			}
 			
-			if(MainReferences.GameModeSelector.currentMode == GameMode.EDITOR && isTouching)
+			if(MainReferences.GameModeSelector.currentMode == GameModeSelector.MODE.EDIT && isTouching)
 			{
 				staticZ = mTransform.position.z;
 				mTransform.position = new Vector3(touchPosition.x, touchPosition.y, staticZ) + initialDeltaPosition;

@@ -14,30 +14,30 @@ public class InputManagerTestObject : MonoBehaviour, ITouch, ITouchStart, ITouch
 		meshRenderer = gameObject.GetComponent<MeshRenderer>();
 	}
 
-	public void TouchStart(Touch touch)
+	public void TouchStart(InputHandling.Touch touch)
 	{
 		Debug.Log("Touch start " + gameObject.name + ", finger: " + touch.finger);
 		SetSelected();
 	}
 
-	public void TouchMove(Touch touch)
+	public void TouchMove(InputHandling.Touch touch)
 	{
 		Debug.Log("Touch move " + gameObject.name);
 		transform.position = new Vector3(touch.currentPosition.x, touch.currentPosition.y, transform.position.z);
 	}
 
-	public void TouchEnd(Touch touch)
+	public void TouchEnd(InputHandling.Touch touch)
 	{
 		SetUnselected();
 		Debug.Log("Touch end " + gameObject.name);
 	}
 
-	public void LongTouch(Touch touch)
+	public void LongTouch(InputHandling.Touch touch)
 	{
 		Debug.Log("Long touch " + gameObject.name);
 	}
 
-	public void DoubleTouch(Touch touch)
+	public void DoubleTouch(InputHandling.Touch touch)
 	{
 		Debug.Log("Double touch " + gameObject.name);
 	}

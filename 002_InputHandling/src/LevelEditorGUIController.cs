@@ -15,7 +15,7 @@ public class LevelEditorGUIController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (MainReferences.GameModeSelector.currentMode == GameModeSelector.gameMode.play)
+        if (MainReferences.GameModeSelector.currentMode == GameModeSelector.MODE.PLAY)
             Enable();
         else
             Disable();

@@ -68,7 +68,7 @@ public class RopeEditorConnector : EditorComponent, ITouchEnd
         transform.localScale = new Vector3(1, 1, 1);
     }
 
-    public void TouchEnd(Touch touch)
+    public void TouchEnd(InputHandling.Touch touch)
     {
         if (isRope)
         {

@@ -1,0 +1,1 @@
+public enum CharacterEntity { NONE, RINGMASTER, CLOWN }

@@ -1,0 +1,1 @@
+public enum ColliderType { Collider_2D, Collider_3D, Both }

@@ -1,0 +1,5 @@
+// Anything that conducts the electric signal (Conductor and its subclasses).
+public interface Current
+{
+  void Signal(Current source);
+}

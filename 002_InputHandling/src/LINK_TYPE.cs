@@ -1,0 +1,1 @@
+public enum LINK_TYPE { ROPE, WIRE }

@@ -1,0 +1,7 @@
+// Stand-in for NGUI's UI2DSprite (Tasharen NGUI add-on): holds its Unity sprite; renders nothing.
+using UnityEngine;
+
+public class UI2DSprite : UIBasicSprite
+{
+  public Sprite sprite2D { get; set; }
+}

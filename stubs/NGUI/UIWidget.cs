@@ -1,0 +1,9 @@
+// Stand-in for NGUI's UIWidget (Tasharen NGUI add-on): holds its colour; renders nothing.
+using UnityEngine;
+
+public class UIWidget : UIRect
+{
+  Color mColor = Color.white;
+
+  public Color color { get { return mColor; } set { mColor = value; } }
+}

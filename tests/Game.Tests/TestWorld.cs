@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test gets its own data folder and server folder, and an empty engine.
+public abstract class TestWorld : IDisposable
+{
+  protected readonly string dataFolder   = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"), "data");
+  protected readonly string serverFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"), "server");
+
+  protected TestWorld()
+  {
+    Directory.CreateDirectory(dataFolder);
+    Directory.CreateDirectory(serverFolder);
+    Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataFolder);
+    Environment.SetEnvironmentVariable("GAME_SERVER_DIR", serverFolder);
+    Environment.SetEnvironmentVariable("GAME_SERVER_UNAVAILABLE", null);
+    EngineLoop.Reset();
+  }
+
+  public void Dispose()
+  {
+    EngineLoop.Reset();
+  }
+}
