@@ -55,10 +55,10 @@ public class Code91ParametersInitializer {
         string jsonProducts = response.ScriptData.GetString("STORE_PRODUCTS");
         StoreProducts sp = JsonUtility.FromJson<StoreProducts>(jsonProducts);
         foreach(StoreProduct p in sp.products){
-            Code91Parameters.MonetizationAmounts.AMOUNTS.Add(p.storeSpecificId, p.amount);
-            Code91Parameters.MonetizationAmounts.BONUS_AMOUNTS.Add(p.storeSpecificId, p.bonusAmount);
-            Code91Parameters.MonetizationAmounts.INTERCURRENCY_ENABLED.Add(p.storeSpecificId, p.interCurrencyEnabled);
-            Code91Parameters.MonetizationAmounts.INTERCURRENCY_PRICE.Add(p.storeSpecificId, p.interCurrencyPrice);
+            Code91Parameters.MonetizationAmounts.AMOUNTS[p.storeSpecificId] = p.amount;
+            Code91Parameters.MonetizationAmounts.BONUS_AMOUNTS[p.storeSpecificId] = p.bonusAmount;
+            Code91Parameters.MonetizationAmounts.INTERCURRENCY_ENABLED[p.storeSpecificId] = p.interCurrencyEnabled;
+            Code91Parameters.MonetizationAmounts.INTERCURRENCY_PRICE[p.storeSpecificId] = p.interCurrencyPrice;
         }
     }
 }

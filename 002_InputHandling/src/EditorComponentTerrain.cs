@@ -50,6 +50,16 @@ public class EditorComponentTerrain : EditorComponent, ITouch, ITouchLong
         CreateTerrainNodes();
         SetupPositionValidator();
 		snapTo = terrainObject.GetComponentInChildren<EditorSnapTo>();
+		lastRootPosition = transform.position;
+	}
+
+	// The nodes are children of this object; when it is moved (a new terrain follows the finger), the outline follows them.
+	private Vector3 lastRootPosition;
+	void Update()
+	{
+		if (transform.position == lastRootPosition) return;
+		lastRootPosition = transform.position;
+		foreach (TerrainNodesEditor n in nodes.Keys.ToList()) UpdateTerrainForNode(n);
 	}
 
     private void CreateTerrainNodes()

@@ -4,6 +4,7 @@ using UnityEngine;
 public class Glue : MonoBehaviour
 {
   private Ball connectedBall;
+  private HingeJoint2D hold;
 
   void OnTriggerEnter2D(Collider2D collider)
   {
@@ -13,11 +14,16 @@ public class Glue : MonoBehaviour
     {
       connectedBall = ball;
       ball.TouchedGlue(this);
+      // Held where it touched: a hinge with no connected body pins it to that world point.
+      if (ball.state == Ball.BALL_STATE.GLUE)
+        hold = ball.gameObject.AddComponent<HingeJoint2D>();
     }
   }
 
   public void DisconnectBall()
   {
     connectedBall = null;
+    if (hold != null)
+      Destroy(hold);
   }
 }

@@ -324,7 +324,7 @@ public class LevelEditor : MonoBehaviour
 	void LoadTerrainData ()
 	{
 		foreach (TerrainData terrainData in currentLevelData.terrainData) {
-			GameObject newTerrain = (GameObject)Instantiate (MainReferences.PrefabReferences.Editor_Terrain, new Vector3 (terrainData.positionData.X, terrainData.positionData.Y, 0f), Quaternion.identity);
+			GameObject newTerrain = (GameObject)Instantiate (MainReferences.PrefabReferences.Editor_Terrain, Vector3.zero, Quaternion.identity); // the vertices are in world space
 			newTerrain.transform.SetParent (uiTerrainsContainer);
 			newTerrain.transform.localScale = new Vector3 (terrainData.scaleData.X, terrainData.scaleData.Y, 1f);
 
@@ -597,8 +597,7 @@ public class LevelEditor : MonoBehaviour
 			newLevel = true;
 		} else if (levelIdentifier == "NEW_PLAYER") {
 			C91Debug.Log ("new player level");
-			currentLevelData = new LevelData ();
-			currentLevelData = MainReferences.PresentationLayer.myCircuses.emptyLevel;
+			currentLevelData = new LevelData (MainReferences.PresentationLayer.myCircuses.emptyLevel);
 			currentLevelData.informationData.isUserMade = true;
 			currentLevelData.identifier = "PLAYER_LEVEL_XXXXXXXXXX";
 			currentLevelData.informationData.creatorIdentifier = MainReferences.PresentationLayer.services.playerData.userId;

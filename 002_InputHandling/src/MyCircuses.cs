@@ -47,7 +47,7 @@ public class MyCircuses : MonoBehaviour {
 			sceneToLoad = playerLevelsInterface.LevelData(0);
 		}
 
-		if (!initialLevelLoaded) {
+		if (!initialLevelLoaded && MainReferences.PresentationLayer.openOwnCircusOnStart) {
 			initialLevelLoaded = true;
 			MainReferences.PresentationLayer.OnUserPlaytestingOwnLevel(sceneToLoad);
 		}

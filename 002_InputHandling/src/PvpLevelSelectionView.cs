@@ -98,6 +98,7 @@ public class PvpLevelSelectionView : LevelSelectionViewOnMap
         ClearButtons();
         HideLoadingIndicator();
         CreateButtons();
+        UpdateLevelsPassed();
     }
 
     protected override void ClearButtons()

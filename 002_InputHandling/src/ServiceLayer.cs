@@ -9,6 +9,9 @@ public class ServiceLayer : MonoBehaviour
   public ScoreCalculator             scoreCalculator;
   public SocialWrapper               socialWrapper;
   public PvPLevelStatisticsGenerator pvpLevelStatisticsGenerator;
+  public Workshop                    workshop;
+  public VisitorsTracker             visitorsTracker;
+  public List<ProductButton>         productButtons = new List<ProductButton>();
 
   [Header("Runtime data")]
   public PlayerData                  playerData;
@@ -42,6 +45,8 @@ public class ServiceLayer : MonoBehaviour
     validLevelInsurer = new ValidLevelInsurer();
 
     wallet.OnCurrencyChanged += SaveAndPushPlayerData;
+    if (workshop != null)
+      workshop.OnCraftingInfoChanged += CraftingInfoChanged;
   }
 
   public void Init()
@@ -59,6 +64,8 @@ public class ServiceLayer : MonoBehaviour
     infrastructure.OnPlayerLevelsDownloaded += PlayerLevelsDownloaded;
     infrastructure.OnPvPLevelsDownloaded    += PvPLevelsDownloaded;
     infrastructure.OnPlayerDataUpdate       += PlayerDataUpdated;
+    infrastructure.OnConnectionEstablished  += ConnectionEstablished;
+    infrastructure.connectivityMonitor.onConnectionFailed += infrastructure.connectivityMonitor.onlineMonitorWaitingScreen.ShowNoConnectionMessage;
 
     infrastructure.Init();
 
@@ -161,6 +168,21 @@ public class ServiceLayer : MonoBehaviour
   {
     this.playerData = playerData;
     playerDataInterface.SavePlayerDataLocally(playerData);
+    if (workshop != null)
+      workshop.UpdateWithLastCraftingData(playerData);
+  }
+
+  private void ConnectionEstablished()
+  {
+    shop.ShowProducts(productButtons);
+    if (visitorsTracker != null)
+      visitorsTracker.Init();
+  }
+
+  private void CraftingInfoChanged()
+  {
+    playerData.craftingInformation = workshop.LastCraftingJSON();
+    SaveAndPushPlayerData();
   }
 
   public void PlayerStartLevel(string levelIdentifier)

@@ -25,6 +25,7 @@ public class SocialAuthenticator : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
+		playerSocialPlatformStatus = (PlayerSocialStatus)PlayerPrefs.GetInt (PlayerPrefsStrings.SocialLinked, (int)playerSocialPlatformStatus);
 		switch (playerSocialPlatformStatus)
 		{
 			case PlayerSocialStatus.LINKED:Authenticate(); break;

@@ -6,12 +6,13 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
   public delegate void Callback();
 
-  MonoBehaviour mTarget;
-  string mMethodName;
+  [SerializeField] MonoBehaviour mTarget;
+  [SerializeField] string mMethodName;
   Callback mCallback;
 
   public EventDelegate(Callback call) { mCallback = call; }

@@ -3,5 +3,7 @@ using UnityEngine;
 
 public class UI2DSprite : UIBasicSprite
 {
-  public Sprite sprite2D { get; set; }
+  [SerializeField] Sprite mSprite;
+
+  public Sprite sprite2D { get { return mSprite; } set { mSprite = value; } }
 }

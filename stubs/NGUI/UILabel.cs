@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-  string mText = "";
-  Color mEffectColor = Color.black;
+  [SerializeField] string mText = "";
+  [SerializeField] Color mEffectColor = Color.black;
 
   public string text { get { return mText; } set { mText = value ?? ""; } }
   public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; } }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIWidget : UIRect
 {
-  Color mColor = Color.white;
+  [SerializeField] Color mColor = Color.white;
 
   public Color color { get { return mColor; } set { mColor = value; } }
 }

@@ -113,7 +113,7 @@ namespace UnityEngine
         {
           if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
           if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
-          if (SerializableType(f.FieldType, 0)) list.Add(f);
+          if (SerializableType(f.FieldType, engine ? -1 : 0)) list.Add(f); // engine state may nest once more (collider paths)
         }
       }
       found = list.ToArray();

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.WWW: a real HTTP GET (System.Net.Http), answered in the background; a coroutine
-// waits on it until isDone. Setting GAME_WWW_BASE (e.g. http://127.0.0.1:8089) sends every request to that
-// scheme, host and port instead, keeping the path and query.
+// waits on it until isDone. Every request goes to the scheme, host and port of the setting GAME_WWW_BASE
+// (default http://127.0.0.1:8089, this machine), keeping the path and query.
 using System;
 using System.Net;
 using System.Net.Http;
@@ -32,7 +32,7 @@ namespace UnityEngine
     static string Redirected(string url)
     {
       string target = Environment.GetEnvironmentVariable("GAME_WWW_BASE");
-      if (string.IsNullOrEmpty(target)) return url;
+      if (string.IsNullOrEmpty(target)) target = "http://127.0.0.1:8089";
       Uri to = new Uri(target);
       UriBuilder b = new UriBuilder(url) { Scheme = to.Scheme, Host = to.Host, Port = to.Port };
       return b.Uri.ToString();

@@ -18,6 +18,8 @@ public abstract class TestWorld : IDisposable
     Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataFolder);
     Environment.SetEnvironmentVariable("GAME_SERVER_DIR", serverFolder);
     Environment.SetEnvironmentVariable("GAME_SERVER_UNAVAILABLE", null);
+    Environment.SetEnvironmentVariable("GAME_PLAYER_NAME", null);
+    Environment.SetEnvironmentVariable("GAME_WWW_BASE", "http://127.0.0.1:9");  // the watchdog never reaches outside
     EngineLoop.Reset();
   }
 

@@ -167,7 +167,7 @@ namespace InputHandling
 						doubleTouchHandlers.ContainsKey(t));
 
 					Transform frontMostTransform = FrontmostTransform(registeredTransforms);
-					touch.touching.Add(frontMostTransform);
+					if (frontMostTransform != null) touch.touching.Add(frontMostTransform);
 					NotifyTouchStart(touch, frontMostTransform);
 				}
 			}

@@ -1,0 +1,259 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The campaign as a player meets it: the map of GAME levels, playing one, the result screen, dialogs, pop-ups and modes.
+public class CampaignJobTests : TestWorld
+{
+  // A chapter 1 level: the cannon shoots straight up under (-6, y); a ground terrain and a gear beside.
+  static LevelData Level(int number, params float[] balloonXY)
+  {
+    LevelData level = new LevelData();
+    level.informationData.chapter = 1;
+    level.informationData.number = number;
+    level.informationData.creatorName = "Circus";
+    level.informationData.modificationDate = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+    level.informationData.scoreData = new ScoreData { oneStar = 0, twoStars = 1, threeStars = 100, optimalBallShots = 1, optimalCompletionTime = 5 };
+    level.cannonData.identifier = "CANNON";
+    level.cannonData.positionData = new PositionData(new Vector3(-6f, -3f, 0f));
+    level.cannonData.shotForceData = new ShotForceData { X = 0f, Y = 45f };
+    level.kickerData.identifier = "KICKER";
+    level.kickerData.positionData = new PositionData(new Vector3(5f, -3f, 0f));
+    for (int i = 0; i < balloonXY.Length; i += 2)
+      level.balloonsData.Add(new BalloonData { identifier = "BALLOON_" + i, positionData = new PositionData(new Vector3(balloonXY[i], balloonXY[i + 1], 0f)) });
+    TerrainData ground = new TerrainData { identifier = "GROUND", positionData = new PositionData(new Vector3(0f, -4.5f, 0f)) };
+    ground.scaleData.X = ground.scaleData.Y = 1f;
+    ground.vertices = VerticesData.VerticesFromList(new List<Vector2> { new Vector2(-8f, -4f), new Vector2(8f, -4f), new Vector2(8f, -5f), new Vector2(-8f, -5f) });
+    level.terrainData.Add(ground);
+    level.interactablesData.Add(new InteractableData { identifier = "GEAR", type = "GEAR", positionData = new PositionData(new Vector3(4f, -3f, 0f)) });
+    return level;
+  }
+
+  // The second: one balloon over the cannon, one rising into a killswitch.
+  static LevelData SecondLevel()
+  {
+    LevelData level = Level(2, -6f, -1f, 4f, -2f);
+    level.interactablesData.Add(new InteractableData { identifier = "KILLSWITCH", type = "KILLSWITCH", positionData = new PositionData(new Vector3(4f, 0.5f, 0f)) });
+    return level;
+  }
+
+  // The levels go in through the game's own GAME upload; then the circus starts as the start program opens it.
+  void StartGame(params LevelData[] levels)
+  {
+    new GameSparkAuthentication().AuthorizeDevice("Designer");
+    EngineLoop.Run(0.5f);
+    LevelUploadProtocol upload = new LevelUploadProtocol();
+    upload.Init("GAME");
+    foreach (LevelData level in levels)
+    {
+      upload.UploadLevelData(level);
+      EngineLoop.Run(0.5f);
+    }
+    EngineLoop.Reset();
+    Program.Open(SceneBuilder.Circus);
+    EngineLoop.Run(3f);
+  }
+
+  static PresentationLayer Game { get { return MainReferences.PresentationLayer; } }
+  static GameModeSelector.MODE Mode { get { return MainReferences.GameModeSelector.currentMode; } }
+  static string Sprite(Component c) { return c.GetComponent<SpriteRenderer>().sprite.name; }
+  static List<MapButtons> Buttons { get { return ((GameLevelsOnMapSelectionView)Game.gameLevelselection).buttons; } }
+
+  static bool RunUntil(Func<bool> condition, float seconds = 5f)
+  {
+    for (float t = 0f; t < seconds && !condition(); t += 0.1f) EngineLoop.Run(0.1f);
+    return condition();
+  }
+
+  // Taps the first circus on the map, taps through its story dialog and taps to play; the first shot pops what is above the cannon.
+  static void PlayFirstLevel()
+  {
+    Program.Tap(-6f, 2f);
+    while (Game.dialogSystem.isDialogActive) Program.Tap(0f, 0f);
+    Program.Tap(0f, 0f);
+    RunUntil(() => Game.result.gameObject.activeInHierarchy, 2f);
+  }
+
+  [Fact]
+  public void MapStartsOnlyAvailableCircusesAndDragsToTheNextSection()
+  {
+    StartGame(Level(1, -6f, -1f), SecondLevel());
+    Assert.Equal(2, Buttons.Count);
+    Assert.Equal(new[] { "availableCircus", "lockedCircus" }, new[] { Sprite(Buttons[0]), Sprite(Buttons[1]) });
+
+    Program.Drag(6f, 0f, -6f, 0f);
+    EngineLoop.Run(1f);
+    Assert.Equal("PvpMap", MapScroller.ActiveMap.name);
+    Assert.Equal(LabelLocalizationManager.GetLabel("map_pvp"), Game.toast.label.text);
+    Program.Drag(-6f, 0f, 6f, 0f);
+    EngineLoop.Run(1f);
+    Assert.Equal("CampaignMap", MapScroller.ActiveMap.name);
+
+    Program.Tap(-3f, 2f);
+    Assert.Equal(GameModeSelector.MODE.MAP_LEVEL_SELECTION, Mode);
+    Program.Tap(-6f, 2f);
+    Assert.Equal(GameModeSelector.MODE.PLAY, Mode);
+    Assert.Equal(Buttons[0].levelToLoad, Game.player.levelData.identifier);
+  }
+
+  [Fact]
+  public void FirstLevelTellsItsStoryThenIsWonWithScoreStarsAndSavedResult()
+  {
+    StartGame(Level(1, -6f, -1f), SecondLevel());
+    Program.Tap(-6f, 2f);
+    Assert.Equal(LabelLocalizationManager.GetDialogLabel("story_dialog_0_0"), Game.dialogSystem.dialogLabel.text);
+    Program.Tap(0f, 0f);
+    Assert.Equal(LabelLocalizationManager.GetDialogLabel("story_dialog_0_1"), Game.dialogSystem.dialogLabel.text);
+    Assert.Equal(1, Game.player.balloonsContainer.childCount);
+    Assert.Equal(1, Game.player.interactablesContainer.childCount);
+    Assert.False(Game.player.initialized);
+    while (Game.dialogSystem.isDialogActive) Program.Tap(0f, 0f);
+
+    Program.Tap(0f, 0f);
+    Assert.True(Game.player.initialized);
+    Assert.True(RunUntil(() => Game.result.gameObject.activeInHierarchy));
+
+    Assert.Equal(1, Game.player.cannon.ballCounter);
+    Assert.Equal(GameModeSelector.MODE.RESULT, Mode);
+    Assert.True(Game.result.successPanel.activeInHierarchy);
+    int score = (int)Game.services.scoreCalculator.score;
+    Assert.Equal(1, score);
+    Assert.Equal(new[] { "star", "star", "emptyStar" }, new[] { Sprite(Game.result.starsToggle.slot1), Sprite(Game.result.starsToggle.slot2), Sprite(Game.result.starsToggle.slot3) });
+    LevelResult saved = new PlayerDataArchive().Load().levelStatistics.Result(Buttons[0].levelToLoad);
+    Assert.True(saved.isCompleted);
+    Assert.Equal(score, saved.score);
+    Assert.Contains(Buttons[0].levelToLoad, File.ReadAllText(Path.Combine(serverFolder, "server.json")));
+    Assert.Equal(Code91Parameters.EXPERIENCE_STEP_WHEN_SUCCESS, Game.services.playerData.progression.experiencePoints);
+  }
+
+  [Fact]
+  public void ResultScreenGoesToTheNextLevelRestartsAndBackToTheMapWithTheNextUnlocked()
+  {
+    StartGame(Level(1, -6f, -1f), SecondLevel());
+    PlayFirstLevel();
+
+    Program.Click("NextLevelButton");
+    Assert.Equal(GameModeSelector.MODE.PLAY, Mode);
+    Assert.Equal(Buttons[1].levelToLoad, Game.player.levelData.identifier);
+    Assert.Equal(2, Game.player.balloonsContainer.childCount);
+    Assert.False(Game.dialogSystem.isDialogActive);
+    Program.Tap(0f, 0f);
+    Assert.True(RunUntil(() => Game.result.gameObject.activeInHierarchy));
+
+    Program.Click("RestartLevelButton");
+    Assert.Equal(GameModeSelector.MODE.PLAY, Mode);
+    Assert.Equal(Buttons[1].levelToLoad, Game.player.levelData.identifier);
+    Assert.False(Game.player.initialized);
+    Program.Click("MapButton");
+    Assert.Equal(GameModeSelector.MODE.MAP_LEVEL_SELECTION, Mode);
+    Assert.Equal(new[] { "completedCircus", "completedCircus" }, new[] { Sprite(Buttons[0]), Sprite(Buttons[1]) });
+  }
+
+  [Fact]
+  public void EscapingBalloonGetsTheIndicatorThenLosesWithItsToast()
+  {
+    StartGame(Level(1, 2f, -1f));
+    Program.Tap(-6f, 2f);
+    while (Game.dialogSystem.isDialogActive) Program.Tap(0f, 0f);
+    Program.Tap(0f, 0f);
+    Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BalloonChaser>() != null));
+    Assert.Equal(GameModeSelector.MODE.PLAY, Mode);
+    Assert.True(RunUntil(() => Game.result.gameObject.activeInHierarchy));
+
+    Assert.True(Game.result.failurePanel.activeInHierarchy);
+    Assert.Equal(LabelLocalizationManager.GetLabel("balloon_escaped"), Game.toast.label.text);
+    LevelResult result = Game.services.playerData.levelStatistics.Result(Game.player.levelData.identifier);
+    Assert.False(result.isCompleted);
+    Assert.Equal(1, result.trials);
+  }
+
+  [Theory]
+  [InlineData(0, 0)]
+  [InlineData(9, 1)]
+  [InlineData(10, 2)]
+  [InlineData(30, 3)]
+  public void StarsFollowTheThresholdsOfTheScoreData(int score, int stars)
+  {
+    Assert.Equal(stars, new ScoreData { oneStar = 5, twoStars = 10, threeStars = 30 }.StarsFromScore(score));
+  }
+
+  [Fact]
+  public void ACircusIsAvailableWhenThePreviousOneIsCompleted()
+  {
+    StartGame(Level(1, -6f, -1f), Level(2, -6f, -1f), Level(3, -6f, -1f));
+    Game.services.playerData.levelStatistics.results.Add(new LevelResult(Buttons[1].levelToLoad, 5) { isCompleted = true });
+    Game.gameLevelselection.Refresh();
+    Assert.Equal(new[] { "availableCircus", "completedCircus", "availableCircus" }, Buttons.ConvertAll(b => Sprite(b)).ToArray());
+    Assert.True(Buttons[2].GetComponent<Collider2D>().enabled);
+  }
+
+  [Fact]
+  public void BallIsRefiredByATapOnItAndWhenItStopsMoving()
+  {
+    StartGame(Level(1));
+    Program.Tap(-6f, 2f);
+    while (Game.dialogSystem.isDialogActive) Program.Tap(0f, 0f);
+    Program.Tap(0f, 0f);
+    Transform ball = Game.player.ball.transform;
+    Assert.True(RunUntil(() => ball.position.y > 5f && Game.player.ball.rbd.velocity.y < 2f, 3f));
+    Program.Tap(ball.position.x, ball.position.y);
+    Assert.Equal(-3f, ball.position.y, 1);
+    Assert.True(RunUntil(() => Game.player.cannon.ballCounter == 2, 1f));
+    Assert.True(RunUntil(() => Game.player.cannon.ballCounter == 3, 8f));
+  }
+
+  [Fact]
+  public void RemoteGameAsksToPayAccessThenPoppedBalloonsAddTickets()
+  {
+    StartGame(SecondLevel());
+    int tickets = Game.services.wallet.GetByName(Currency.NAME.TICKET).value;
+    Game.OnUserSelectedGameLevel(Buttons[0].levelToLoad, GameModeSelector.MODE.PLAY, TypeOfGame.REMOTE);
+    Program.Tap(0f, 0f);
+    Assert.True(MainReferences.PopUpManager.hasPopUpActive);
+    Assert.False(Game.player.initialized);
+    Program.Click("PurchaseButton");
+    Assert.False(MainReferences.PopUpManager.hasPopUpActive);
+    Assert.True(RunUntil(() => Game.result.gameObject.activeInHierarchy));
+    Assert.Equal(tickets + 2 * Code91Parameters.CURRENCY_GIVEN_PER_BALLOON_POPPED, Game.services.wallet.GetByName(Currency.NAME.TICKET).value);
+  }
+
+  [Fact]
+  public void LevelUpAtTheParameterLevelRaisesRateUsUntilDisabled()
+  {
+    StartGame(Level(1, -6f, -1f));
+    Code91Parameters.RATE_US_POP_UP_START_IN_LEVEL = 2;
+    Game.services.playerData.progression.experiencePoints = Experience.POINTS_PER_LEVEL - 1;
+    PlayFirstLevel();
+    Assert.Equal(2, Game.services.experience.level);
+    Assert.True(GameObject.Find("RateUsPopUp").activeInHierarchy);
+    Program.Click("ExitButton");
+    Assert.False(MainReferences.PopUpManager.hasPopUpActive);
+    Assert.Equal((int)RateUs.RateUsStatus.Inactive, PlayerPrefs.GetInt(PlayerPrefsStrings.RateUs));
+  }
+
+  [Fact]
+  public void FirstUseTutorialAndInstructionsShowOnlyOnce()
+  {
+    StartGame(Level(1, -6f, -1f));
+    FirstUseTutorial tutorial = UnityEngine.Object.FindObjectOfType<FirstUseTutorial>();
+    tutorial.InitTutorialIfNeeded();
+    Assert.Equal(LabelLocalizationManager.GetDialogLabel("tutorial_0"), Game.dialogSystem.dialogLabel.text);
+    while (Game.dialogSystem.isDialogActive) Program.Tap(0f, 0f);
+    tutorial.InitTutorialIfNeeded();
+    Assert.False(Game.dialogSystem.isDialogActive);
+    Program.Tap(-6f, 2f);
+    EngineLoop.Run(1.5f);
+    Assert.NotNull(GameObject.Find("TapCannonHint"));
+
+    EngineLoop.Reset();
+    Program.Open(SceneBuilder.Circus);
+    EngineLoop.Run(3f);
+    UnityEngine.Object.FindObjectOfType<FirstUseTutorial>().InitTutorialIfNeeded();
+    Assert.False(Game.dialogSystem.isDialogActive);
+    Program.Tap(-6f, 2f);
+    EngineLoop.Run(1.5f);
+    Assert.Null(GameObject.Find("TapCannonHint"));
+  }
+}

@@ -1,0 +1,178 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 8: the editor's tools: terrain and its nodes, rotation gizmo, radial menu with the inventory, hook, snapping,
+// cannon force and ropes.
+public class EditorToolsJobTests : TestWorld
+{
+  PresentationLayer game;
+  LevelEditor editor;
+
+  void OpenNewPlayerLevel(LevelEditor.TypeOfGUI menu = LevelEditor.TypeOfGUI.VerticalTab)
+  {
+    Program.Open(SceneBuilder.Circus);
+    EngineLoop.Run(3f);
+    game = MainReferences.PresentationLayer;
+    editor = game.editor;
+    editor.typeOfEditorMenu = menu;
+    game.OnUserCreatePlayerLevel();
+    EngineLoop.Run(0.5f);
+  }
+
+  static void DragIn(string component, float x, float y)
+  {
+    Vector3 button = GameObject.Find(component + "Instantiator").transform.position;
+    Program.Drag(button.x, button.y, x, y);
+    EngineLoop.Run(1f);
+  }
+
+  // A finger held still on the point for longer than a long touch.
+  static void Hold(float x, float y)
+  {
+    Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f));
+    Input.Feed(s, TouchPhase.Began);
+    EngineLoop.Frame();
+    for (float t = 0f; t < 1.3f; t += Time.deltaTime) { Input.Feed(s, TouchPhase.Stationary); EngineLoop.Frame(); }
+    Input.Feed(s, TouchPhase.Ended);
+    EngineLoop.Run(0.1f);
+  }
+
+  EditorComponentTerrain Terrain { get { return editor.uiTerrainsContainer.GetChild(0).GetComponent<EditorComponentTerrain>(); } }
+
+  static Vector2[] Nodes(EditorComponentTerrain terrain)
+  {
+    return terrain.transform.Cast<Transform>().Select(n => (Vector2)n.position).ToArray();
+  }
+
+  static void Near(Vector2[] expected, Vector2[] actual)
+  {
+    Assert.Equal(expected.Length, actual.Length);
+    for (int i = 0; i < expected.Length; i++) Assert.True(Vector2.Distance(expected[i], actual[i]) < 0.01f, expected[i] + " != " + actual[i]);
+  }
+
+  static void Near(Vector2 expected, Vector2 actual) { Near(new[] { expected }, new[] { actual }); }
+
+  void SaveAndReopen()
+  {
+    Program.Click("SaveButton");
+    EngineLoop.Run(1f);
+    string id = editor.currentLevelData.identifier;
+    game.modeSelector.ActivateMode(GameModeSelector.MODE.MAP_LEVEL_SELECTION);
+    EngineLoop.Run(0.2f);
+    game.OnUserEditPlayerLevel(id);
+    EngineLoop.Run(0.5f);
+  }
+
+  [Fact]
+  public void NewTerrainOutlineFollowsItsNodesThroughMoveSaveAndReopen()
+  {
+    OpenNewPlayerLevel();
+    DragIn("Terrain", 2f, -3f);
+    Near(new[] { new Vector2(-2, -4), new Vector2(6, -4), new Vector2(6, -2), new Vector2(-2, -2) }, Nodes(Terrain));
+    Near(Nodes(Terrain), Terrain.terrainView.collider.points);
+    Program.Drag(2f, -3f, 3f, -2f);
+    Vector2[] moved = Nodes(Terrain);
+    Near(new Vector2(-1, -3), moved[0]);
+    Near(moved, Terrain.terrainView.collider.points);
+
+    SaveAndReopen();
+    Near(moved, editor.currentLevelData.terrainData.Single().vertices.Select(v => new Vector2(v.X, v.Y)).ToArray());
+    Near(moved, Nodes(Terrain));
+    Near(moved, Terrain.terrainView.collider.points);
+  }
+
+  [Fact]
+  public void TerrainNodesAreAddedAndRemovedWithinTheLimitsAndCrossingEdgesAreRefused()
+  {
+    OpenNewPlayerLevel();
+    DragIn("Terrain", 2f, -3f);
+    Hold(2f, -3f);
+    Program.Tap(2f, -4f);                   // the addition node in the middle of the long bottom edge
+    Assert.Equal(5, Terrain.terrainView.path.pathVerts.Count);
+
+    Program.Drag(6f, -2f, 2f, -5f);         // across the bottom edge
+    Assert.Equal("Edges can't cross each other", game.toast.label.text);
+    Assert.Contains(Nodes(Terrain), n => Vector2.Distance(n, new Vector2(6, -2)) < 0.01f);
+    Assert.Contains(Terrain.terrainView.collider.points, n => Vector2.Distance(n, new Vector2(6, -2)) < 0.01f);
+
+    Hold(2f, -3f);
+    Program.Tap(-2f, -2f);                  // a node in deletion mode
+    Hold(2f, -3f);
+    Program.Tap(2f, -4f);
+    Assert.Equal(3, Terrain.terrainView.path.pathVerts.Count);
+    Hold(2f, -3.5f);
+    Program.Tap(-2f, -4f);                  // not below three nodes
+    Assert.Equal(3, Terrain.terrainView.path.pathVerts.Count);
+    Assert.Equal(3, Nodes(Terrain).Length);
+  }
+
+  [Fact]
+  public void TheGizmoRotatesACrateAndTheRotationIsSaved()
+  {
+    OpenNewPlayerLevel();
+    DragIn("CRATE", 2f, 1f);
+    Transform crate = editor.interactablesContainer.GetChild(0);
+    Assert.Null(GameObject.Find("RotationGizmo(Clone)"));
+    Hold(2f, 1f);
+    Assert.NotNull(GameObject.Find("RotationGizmo(Clone)"));
+    Program.Drag(3.5f, 1f, 2f, 2.5f);       // the gizmo's handle, a quarter turn round
+    float angle = crate.rotation.eulerAngles.z;
+    Assert.InRange(angle, 45f, 135f);
+    Near(new Vector2(2, 1), crate.position);
+    Program.Click("SaveButton");
+    EngineLoop.Run(1f);
+    Assert.Equal(angle, editor.currentLevelData.interactablesData.Single().rotationData.Z, 2);
+  }
+
+  [Fact]
+  public void TheRadialMenuAddsWhileTheInventoryLastsAndTheHookCountsARemovedOneBack()
+  {
+    OpenNewPlayerLevel(LevelEditor.TypeOfGUI.RadialMenu);
+    game.services.playerData.inventory.SetAmount(INTERACTABLE_TYPE.GEAR, 1);
+    Program.Tap(0f, 2f);                    // empty space: the radial menu opens there
+    UILabel number = GameObject.Find("GEARRadialButton").transform.GetChild(0).GetComponent<UILabel>();
+    Assert.Equal("1", number.text);
+    Assert.True(Program.Click("GEARRadialButton"));
+    Near(new Vector2(0, 2), editor.interactablesContainer.Cast<Transform>().Single().position);
+    Assert.Equal("0", number.text);
+
+    Program.Tap(0f, -3f);
+    Assert.False(Program.Click("GEARRadialButton"));
+    Assert.Equal(1, editor.interactablesContainer.childCount);
+
+    Vector3 hook = GameObject.Find("HookHead").transform.position;
+    Program.Drag(hook.x, hook.y, 0f, 2f);   // the hook takes the gear back to the deletion zone
+    EngineLoop.Run(1f);
+    Assert.Equal(0, editor.interactablesContainer.childCount);
+    Assert.Equal(1, game.services.playerData.inventory.GetAmount(INTERACTABLE_TYPE.GEAR, true));
+    Assert.Equal("1", number.text);
+  }
+
+  [Fact]
+  public void GlueFollowsItsCrateTheCannonForceIsDraggedAndARopeIsTiedBetweenTwoCrates()
+  {
+    OpenNewPlayerLevel();
+    DragIn("CRATE", 2f, 1f);
+    DragIn("GLUE", 2f, 3f);
+    Program.Drag(2f, 3f, 2f, 1.2f);         // onto the crate: snapped
+    Program.Drag(2f, 0.6f, 2f, -1f);        // the crate, not the glue
+    Transform glue = editor.interactablesContainer.Cast<Transform>().Single(t => t.tag == "GLUE");
+    Near(new Vector2(2, -0.4f), glue.position);
+
+    Vector3 cannon = editor.cannon.transform.position, handle = GameObject.Find("ForceHandle").transform.position;
+    Program.Drag(handle.x, handle.y, cannon.x + 2f, cannon.y + 1f);
+
+    DragIn("CRATE", -3f, 1f);
+    DragIn("Rope", 0f, -3f);
+    Program.Drag(-1f, -3f, 2f, glue.position.y - 0.7f);  // tail onto the first crate's anchor
+    Program.Drag(1f, -3f, -3f, 0.5f);       // tip onto the second one's
+    Program.Click("SaveButton");
+    EngineLoop.Run(1f);
+    LevelData saved = editor.currentLevelData;
+    Near(new Vector2(10f, 5f), new Vector2(saved.cannonData.shotForceData.X, saved.cannonData.shotForceData.Y));
+    LinkData link = Assert.Single(saved.linksData);
+    Assert.NotEqual(link.fromIdentifier, link.toIdentifier);
+    Assert.Equal(2, saved.interactablesData.Count(i => i.type == "CRATE"));
+  }
+}

@@ -1,0 +1,55 @@
+using UnityEngine;
+using Xunit;
+
+public class SoccerTests : TestWorld
+{
+  static GameObject Find(string path) { return GameObject.Find(path); }
+  static GameObject Button(string path) { return Find("Grid").transform.Find(path).gameObject; }
+
+  static string Sprites(string button)
+  {
+    string names = "";
+    foreach (UI2DSprite star in Button(button + "/Stars").GetComponentsInChildren<UI2DSprite>()) names += star.sprite2D.name + " ";
+    return names.Trim();
+  }
+
+  [Fact]
+  public void WinningAReachedLevelSavesItsStarsAndOpensTheNext()
+  {
+    PlayerPrefs.SetString("max_level", "1");
+    Program.Open("Soccer - MainMenu");
+    Assert.True(Button("Level 2/Stars").activeSelf);
+    Assert.False(Button("Level 3/Stars").activeSelf);
+    Assert.False(Find("Level 3").GetComponent<BoxCollider>().enabled);
+
+    Program.Click("Level 2");
+    EngineLoop.Run(1f);
+    Assert.NotNull(Find("LevelsController/2"));
+    Assert.Null(Find("LevelsController/1"));
+
+    foreach (Transform target in Find("LevelsController/2/Targets").transform) target.gameObject.SetActive(false);
+    EngineLoop.Run(1f);
+    Assert.Equal("Level 2 completed!", Find("Message").GetComponent<UILabel>().text);
+    Assert.Equal(3, PlayerPrefs.GetInt("stars_2"));
+    Assert.Equal("3", PlayerPrefs.GetString("max_level"));
+
+    EngineLoop.Run(2.5f);
+    Assert.NotNull(Find("LevelsController/3"));
+
+    Application.LoadLevel("Soccer - MainMenu");
+    EngineLoop.Run(0.1f);
+    Assert.Equal("yesStar yesStar yesStar", Sprites("Level 2"));
+    Assert.Equal("noStar noStar noStar", Sprites("Level 3"));
+    Assert.True(Button("Level 4/Stars").activeSelf);
+  }
+
+  [Fact]
+  public void ALevelPastTheReachedOneCannotBeClicked()
+  {
+    PlayerPrefs.SetString("max_level", "1");
+    Program.Open("Soccer - MainMenu");
+    Program.Click("Level 3");
+    EngineLoop.Run(0.5f);
+    Assert.Equal("Soccer - MainMenu", Application.loadedLevelName);
+  }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using Xunit;
+
+// Job 1 through the start's scene builder: sign-in, sync, parameters, loading screen.
+public class StartUpTests : TestWorld
+{
+  [Fact]
+  public void FirstRunSignsInSyncsAndHidesTheLoadingScreen()
+  {
+    // A first run is a fresh process: no store amounts from an earlier sign-in (they are added, not replaced).
+    Code91Parameters.MonetizationAmounts.AMOUNTS.Clear();
+    Code91Parameters.MonetizationAmounts.BONUS_AMOUNTS.Clear();
+    Code91Parameters.MonetizationAmounts.INTERCURRENCY_ENABLED.Clear();
+    Code91Parameters.MonetizationAmounts.INTERCURRENCY_PRICE.Clear();
+    SceneBuilder.Load(SceneBuilder.Circus);
+    ConnectivityMonitor monitor = Object.FindObjectOfType<ConnectivityMonitor>();
+    Assert.True(monitor.onlineMonitorWaitingScreen.gameObject.activeSelf);
+
+    EngineLoop.Run(3f);
+
+    Assert.True(Object.FindObjectOfType<AuthorizationProtocolCoordinator>().isConnected);
+    Assert.NotEqual("", Object.FindObjectOfType<ServiceLayer>().playerData.userId);
+    Assert.True(monitor.gameSparksLogin);
+    Assert.True(monitor.socialLogin);
+    Assert.True(monitor.c91ParametersDownloaded);
+    Assert.True(monitor.gameLevelsLoaded);
+    Assert.True(monitor.playerLevelsLoaded);
+    Assert.False(monitor.onlineMonitorWaitingScreen.gameObject.activeSelf);
+    Assert.True(Object.FindObjectOfType<GameModeSelector>().levelSelectionMap.activeInHierarchy);
+  }
+}
