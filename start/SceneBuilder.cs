@@ -923,7 +923,7 @@ public static class SceneBuilder
     }
     scroller.transitionDetectorLeft = pair[0];
     scroller.transitionDetectorRight = pair[1];
-    scroller.screenTransition.onTweenEnd.Add(Call(scroller, "RestoreSiblings"));
+    // Siblings stay children of the moved section (no RestoreSiblings here): the parent change is what re-centres the section that arrives.
     scroller.screenTransition.onTweenEnd.Add(Call(scroller, "TransitionEnded"));
     foreach (HorizontalTransition t in pair) scroller.screenTransition.onTweenEnd.Add(Call(t, "UpdateChasingValues"));
     return scroller;

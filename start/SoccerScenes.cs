@@ -79,6 +79,16 @@ public static class SoccerScenes
 
     lc.cannon = NewCannon("Cannon", null, input);
     lc.cannon.ballRbd = lc.ballRbd;
+    Ball ballScript = ball.AddComponent<Ball>();
+    ballScript.rbd = lc.ballRbd;
+    ballScript.cannon = lc.cannon;
+    ballScript.touchDetectorTransform = ball.transform;
+    ballScript.ball3DObject = lc.ballPs.transform.parent.gameObject;
+    ballScript.ballStatesContainer = Obj("States", ball.transform).transform;
+    ballScript.normalBall = Obj("Normal", ballScript.ballStatesContainer);
+    CircleCollider2D popper = Add<BallPoppingFeature>("Popper", ball.transform).gameObject.AddComponent<CircleCollider2D>();
+    popper.radius = 0.6f;
+    popper.isTrigger = true;
     lc.cannonObj = lc.cannon.gameObject;
     lc.barrellPs = Add<ParticleSystem>("Lightning", lc.cannon.cannonTransform);
 
@@ -93,6 +103,11 @@ public static class SoccerScenes
     lc.messageTweener = Slide(lc.messageLabel.transform, new Vector3(0f, 10f, 0f), new Vector3(0f, 3f, 0f));
     lc.nextLevelButton = Button("Next Level", ui, 0f, -2f, lc, "LoadNextLevelNow").gameObject;
     lc.nextLevelButton.SetActive(false);
+    // The circus starts play with LevelPlayer.Init from a tap; this scene has no LevelPlayer, so its button calls the same Inits.
+    UIButton play = Button("Tap To Play", ui, 0f, 0f, kicker, "Init");
+    play.onClick.Add(new EventDelegate(lc.cannon, "Init"));
+    play.onClick.Add(new EventDelegate(ballScript, "Init"));
+    play.onClick.Add(new EventDelegate(() => play.gameObject.SetActive(false)));
 
     for (int i = 1; i <= LevelsController.MaxLevels; i++) Level(lc, input, i.ToString(), 1 + i % 3, -4f + i % 5);
     Endless endless = Level(lc, input, "Endless", 0, 0f).AddComponent<Endless>();
@@ -112,14 +127,22 @@ public static class SoccerScenes
     PresentationLayer presentation = Add<PresentationLayer>("PresentationLayer");
     presentation.enabled = false;
     presentation.balloonsOutOfViewport = presentation.gameObject.AddComponent<BalloonsOutOfViewport>();
+    // What the Cannon, Ball and Balloon code looks up by type when it fires and pops.
+    presentation.modeSelector = Add<GameModeSelector>("GameModeSelector");
+    presentation.modeSelector.enabled = false;
+    Add<GameReferee>("GameReferee");
+    PopUpManager popUps = Add<PopUpManager>("PopUpManager");
+    popUps.popUpsContainer = popUps.transform;
     PrefabReferences prefabs = Add<PrefabReferences>("PrefabReferences");
+    prefabs.effect_cannonShoot = EngineLoop.NewPrefab("CannonShootEffect");
+    prefabs.effect_balloonPop = EngineLoop.NewPrefab("BalloonPopEffect");
     prefabs.effect_balloonIndicator = EngineLoop.NewPrefab("BalloonIndicator");
     prefabs.effect_balloonIndicator.AddComponent<BalloonChaser>();
     Level(lc, input, "Star", 3, 0f);
     Close();
   }
 
-  // One level definition under LevelsController: where its kicker and cannon stand, its targets and star criteria.
+  // One level definition under LevelsController: where its kicker and cannon stand, its targets (in the line of fire) and star criteria.
   static GameObject Level(LevelsController lc, InputManager input, string name, int targets, float kickerX)
   {
     GameObject level = Obj(name, lc.transform);
@@ -127,7 +150,8 @@ public static class SoccerScenes
     Obj("Kicker", level.transform, kickerX, -3f);
     Cannon cannon = NewCannon("Cannon", level.transform, input);
     cannon.transform.localPosition = new Vector3(7f, -3f, 0f);
-    cannon.force = new Vector2(-4f + kickerX / 2f, 9f);
+    Vector2 v = new Vector2(-4f - targets, 12f);
+    cannon.force = 3f * v; // Cannon.ShootNow gives the ball force/3 per unit of mass
     cannon.initialDelay = 1f;
     cannon.initialAngularSpeed = 90f;
     LevelsStarCriteria criteria = level.AddComponent<LevelsStarCriteria>();
@@ -138,9 +162,13 @@ public static class SoccerScenes
     holder.levelsController = lc;
     for (int i = 0; i < targets; i++)
     {
-      GameObject target = Obj("Target " + (i + 1), holder.transform, -4f + 4f * i, 3f);
-      target.tag = "Target";
-      target.AddComponent<CircleCollider2D>().radius = 0.5f;
+      float t = 0.6f + 0.35f * i;
+      GameObject target = Obj("Target " + (i + 1), holder.transform, 7f + v.x * t, -3f + v.y * t - 4.905f * t * t);
+      GameObject aim = Obj("Aim", target.transform);
+      aim.tag = "Target";
+      aim.AddComponent<CircleCollider2D>().isTrigger = true;
+      aim.AddComponent<Rigidbody2D>().isKinematic = true;
+      aim.AddComponent<Balloon>();
     }
     return level;
   }
@@ -150,7 +178,7 @@ public static class SoccerScenes
     Cannon cannon = Add<Cannon>(name, parent);
     cannon.inputManager = input;
     GameObject barrel = Obj("Barrel", cannon.transform);
-    barrel.AddComponent<BoxCollider2D>();
+    barrel.AddComponent<BoxCollider2D>().isTrigger = true;
     cannon.cannonTransform = cannon.touchDetectorTransform = cannon.shootEffectPosition = barrel.transform;
     cannon.barrell = barrel.AddComponent<Animator>();
     cannon.tweener = barrel.AddComponent<UIPlayTween>();

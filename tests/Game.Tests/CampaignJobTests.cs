@@ -90,6 +90,14 @@ public class CampaignJobTests : TestWorld
     Program.Drag(-6f, 0f, 6f, 0f);
     EngineLoop.Run(1f);
     Assert.Equal("CampaignMap", MapScroller.ActiveMap.name);
+    foreach (var (arrow, section) in new[] { ("LeftArrow", "OwnCircusesMap"), ("RightArrow", "CampaignMap") })
+    {
+      Program.Click(arrow);
+      EngineLoop.Run(1f);
+      Program.Tap(0f, 0f);  // a tap that stays on the map keeps it on the section the arrow moved to
+      EngineLoop.Run(1f);
+      Assert.Equal(section, MapScroller.ActiveMap.name);
+    }
 
     Program.Tap(-3f, 2f);
     Assert.Equal(GameModeSelector.MODE.MAP_LEVEL_SELECTION, Mode);

@@ -27,8 +27,9 @@ public class SoccerTests : TestWorld
     Assert.NotNull(Find("LevelsController/2"));
     Assert.Null(Find("LevelsController/1"));
 
-    foreach (Transform target in Find("LevelsController/2/Targets").transform) target.gameObject.SetActive(false);
-    EngineLoop.Run(1f);
+    Program.Click("Tap To Play");
+    EngineLoop.Run(4f);
+    Assert.Equal(0, Find("LevelsController/2/Targets").transform.childCount);
     Assert.Equal("Level 2 completed!", Find("Message").GetComponent<UILabel>().text);
     Assert.Equal(3, PlayerPrefs.GetInt("stars_2"));
     Assert.Equal("3", PlayerPrefs.GetString("max_level"));

@@ -157,12 +157,12 @@ public class StartUpJobTests : TestWorld
     monitor.onConnectionStableLoop += () => stable.Add(Time.time);
     monitor.onConnectionFailed += () => failedAt = Time.time;
     RunUntil(() => stable.Count == 2);
-    Assert.InRange(stable[1] - stable[0], 10f, 11f);
+    Assert.InRange(stable[1] - stable[0], 10f, 13f); // game time also runs while the local answer is on its way
     Assert.False(monitor.onlineMonitorWaitingScreen.gameObject.activeSelf);
 
     server.Stop();
     RunUntil(() => failedAt >= 0f);
-    Assert.InRange(failedAt - stable[1], 40f, 42f);
+    Assert.InRange(failedAt - stable[1], 40f, 46f);
     Assert.Equal(2, requests);
     Assert.Equal(NoConnection, monitor.onlineMonitorWaitingScreen.noConnectionLabel.text);
     Assert.True(monitor.onlineMonitorWaitingScreen.noConnectionLabel.gameObject.activeInHierarchy);
