@@ -14,7 +14,7 @@ public static class Program
   public static void Main(string[] args)
   {
     Open(args.Length > 0 ? args[0] : SceneBuilder.Circus);
-    Console.WriteLine("Ready. Commands: wait SECONDS | tap X Y | drag X1 Y1 X2 Y2 | click NAME | show [NAME] | quit");
+    Console.WriteLine("Ready. Commands: wait SECONDS | tap X Y | hold X Y SECONDS | drag X1 Y1 X2 Y2 | click NAME | show [NAME] | quit");
     string line;
     while ((line = Console.ReadLine()) != null)
       if (!Execute(line)) break;
@@ -40,6 +40,7 @@ public static class Program
         case "quit": Console.WriteLine("bye"); return false;
         case "wait": EngineLoop.Run(F(w[1])); Console.WriteLine("waited " + w[1] + " s"); break;
         case "tap": Console.WriteLine(Tap(F(w[1]), F(w[2])) ? "tapped" : "tapped (no camera)"); break;
+        case "hold": Hold(F(w[1]), F(w[2]), F(w[3])); Console.WriteLine("held"); break;
         case "drag": Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); Console.WriteLine("dragged"); break;
         case "click": Console.WriteLine(Click(line.Trim().Substring(5).Trim()) ? "clicked" : "no active object named that"); break;
         case "show": Console.Write(Show(w.Length > 1 ? line.Trim().Substring(4).Trim() : null)); break;
@@ -72,6 +73,19 @@ public static class Program
     EngineLoop.Frame();
     EngineLoop.Run(0.1f);
     return true;
+  }
+
+  // A finger held still on the point for that long (a long touch), then lifted.
+  public static void Hold(float x, float y, float seconds)
+  {
+    if (Camera.main == null) return;
+    Vector2 p = ToScreen(x, y);
+    Input.Feed(p, TouchPhase.Began);
+    EngineLoop.Frame();
+    for (float t = 0f; t < seconds; t += Time.deltaTime) { Input.Feed(p, TouchPhase.Stationary); EngineLoop.Frame(); }
+    Input.Feed(p, TouchPhase.Ended);
+    EngineLoop.Frame();
+    EngineLoop.Run(0.1f);
   }
 
   // A touch that moves from the first point to the second in steps, one a frame. A UIDragDropItem under the start
@@ -149,6 +163,7 @@ public static class Program
     SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();
     if (sprite != null && sprite.sprite != null && sprite.sprite.name != "blank") text.Append(" [").Append(sprite.sprite.name).Append(']');
     if (sprite != null && sprite.color != Color.white) text.Append(" color=").Append(sprite.color);
+    if (sprite != null && !sprite.enabled) text.Append(" (hidden)");
     float angle = t.rotation.eulerAngles.z;
     if (Mathf.Abs(angle) > 0.5f) text.Append(string.Format(CultureInfo.InvariantCulture, " rot={0:0}", angle));
     if (t.tag != "Untagged") text.Append(" tag=").Append(t.tag);

@@ -190,6 +190,7 @@ public static class SceneBuilder
     GameObject game = Make("Game", (Transform)null);
     PresentationLayer presentation = Add<PresentationLayer>(game);
     presentation.services = services;
+    presentation.openOwnCircusOnStart = Environment.GetEnvironmentVariable("GAME_OPEN_OWN_CIRCUS_ON_START") == "1";  // inspector setting
     GameModeSelector modeSelector = presentation.modeSelector = Add<GameModeSelector>(game);
     modeSelector.initialMode = MODE.MAP_LEVEL_SELECTION;
     MyCircuses myCircuses = presentation.myCircuses = Add<MyCircuses>(Make("MyCircuses", game));
@@ -323,7 +324,9 @@ public static class SceneBuilder
       GameObject o = Make(names[i] + "Leaderboard", board.gameObject);
       board.leaderboards[i] = new LeaderboardInfo { leaderboardObject = o, titleKeyString = "leaderboard_" + names[i].ToLowerInvariant(), enabled = true };
       GameObject friends = Make(names[i] + "Friends", o, 0f, 1f);
-      Add<UIGrid>(friends).arrangement = UIGrid.Arrangement.Vertical;
+      UIGrid grid = Add<UIGrid>(friends);
+      grid.arrangement = UIGrid.Arrangement.Vertical;
+      grid.cellHeight = 0.6f;  // world units: one row a line, under the "Empty" placeholder
       Label("Empty", friends, "");
       containers[i] = friends.transform;
     }
@@ -482,9 +485,6 @@ public static class SceneBuilder
       dz.tag = "DeadZone";
       Box(dz, z.w, z.h, true);
     }
-    GameObject hints = Make("InstructionsPlay", root);
-    Add<InstructionsEnabler>(hints);
-    Inactive(Label("TapCannonHint", hints, "Tap the cannon to shoot again", -6f, -1.5f).gameObject);
 
     // Tap to play: shown in a level until it starts; the tap hits its own collider
     GameObject tapLayer = Make("TapToPlayLayer", gui, 0f, 0f, -1f);
@@ -505,6 +505,11 @@ public static class SceneBuilder
     purchase.cancelEvents.Add(Call(purchase, "TerminateAsCancel"));
     purchase.exitEvents.Add(Call(purchase, "TerminateAsCancel"));
     tapToPlay.onTap = Calls(Call(purchase, "Initialize"));
+    // The first-use overlay: in the play GUI, so it first starts (and shows once) when a level is played
+    GameObject hints = Make("InstructionsPlay", tapLayer);
+    ShownIn(hints, MODE.PLAY);
+    Add<InstructionsEnabler>(hints);
+    Inactive(Label("TapCannonHint", hints, "Tap the cannon to shoot again", -6f, -1.5f).gameObject);
     return player;
   }
 
@@ -643,6 +648,7 @@ public static class SceneBuilder
     ShownIn(playtest.gameObject, MODE.EDIT);
     UIButton discard = Button("DiscardButton", hud, 5f, 0f, Call(myCircuses, "LoadLastSavedVersionOfLevelInEditor"));
     ShownIn(discard.gameObject, MODE.EDIT);
+    ShownIn(Button("TakeOverButton", hud, 7f, 0f, Call(editor, "EditEvent")).gameObject, MODE.EDIT);  // developer: re-own the level
   }
 
   // ---------------------------------------------------------------- the editor
@@ -650,7 +656,8 @@ public static class SceneBuilder
   {
     GameObject root = Inactive(Make("LevelEditor", inside));
     LevelEditor editor = Add<LevelEditor>(root);
-    editor.typeOfEditorMenu = LevelEditor.TypeOfGUI.VerticalTab;
+    // The inspector's choice of the editor's menu; GAME_EDITOR_MENU=RadialMenu picks the radial menu (a tap on empty space).
+    editor.typeOfEditorMenu = Environment.GetEnvironmentVariable("GAME_EDITOR_MENU") == "RadialMenu" ? LevelEditor.TypeOfGUI.RadialMenu : LevelEditor.TypeOfGUI.VerticalTab;
     editor.terrainsContainer = Make("Terrains", root).transform;
     editor.balloonsContainer = Make("Balloons", root).transform;
     editor.weightsContainer = Make("Weights", root).transform;

@@ -39,7 +39,8 @@ public class EditorDraggable : MonoBehaviour
 
     void OnTouch(Vector3 touchPosition)
     {
-        if (!dragging && inputManager.IsInteractingWithSelf(touchPosition, moveTransform))
+        // mid-touch only when handed the drag (a new instance following the finger), not when a finger slides over it
+        if (!dragging && inputManager.isDraggingObject == moveTransform.gameObject && inputManager.IsInteractingWithSelf(touchPosition, moveTransform))
             StartMove(touchPosition);
 
         if (dragging)

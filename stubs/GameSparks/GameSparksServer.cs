@@ -186,7 +186,7 @@ namespace GameSparks.Core
           break;
         case "LEVEL_UPLOAD" when pool != null:
           string json = req.GetString("LEVEL");
-          string identifier = json == null ? null : new GSData(JsonNode.Parse(json).AsObject()).GetString("identifier");
+          string identifier = string.IsNullOrEmpty(json) ? null : new GSData(JsonNode.Parse(json).AsObject()).GetString("identifier");
           if (string.IsNullOrEmpty(identifier))
             return Error(response, "LEVEL", "INVALID");
           Pool(pool).TryGetValue(identifier, out level);
