@@ -20,11 +20,15 @@ public abstract class TestWorld : IDisposable
     Environment.SetEnvironmentVariable("GAME_SERVER_UNAVAILABLE", null);
     Environment.SetEnvironmentVariable("GAME_PLAYER_NAME", null);
     Environment.SetEnvironmentVariable("GAME_WWW_BASE", "http://127.0.0.1:9");  // the watchdog never reaches outside
+    Environment.SetEnvironmentVariable("GAME_EDITOR_MENU", null);
+    Environment.SetEnvironmentVariable("GAME_OPEN_OWN_CIRCUS_ON_START", null);
     EngineLoop.Reset();
   }
 
   public void Dispose()
   {
     EngineLoop.Reset();
+    Directory.Delete(Path.GetDirectoryName(dataFolder), true);
+    Directory.Delete(Path.GetDirectoryName(serverFolder), true);
   }
 }
