@@ -149,8 +149,9 @@ public class CampaignJobTests : TestWorld
     Assert.False(Game.dialogSystem.isDialogActive);
     Program.Tap(0f, 0f);
     Assert.True(RunUntil(() => Game.result.gameObject.activeInHierarchy));
+    Assert.True(RunUntil(() => GameObject.Find("RestartLevelButton") != null, 0.2f));  // its enabler shows it a frame after the panel
 
-    Program.Click("RestartLevelButton");
+    Assert.True(Program.Click("RestartLevelButton"));
     Assert.Equal(GameModeSelector.MODE.PLAY, Mode);
     Assert.Equal(Buttons[1].levelToLoad, Game.player.levelData.identifier);
     Assert.False(Game.player.initialized);
