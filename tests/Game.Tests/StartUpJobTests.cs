@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -136,18 +135,21 @@ public class StartUpJobTests : TestWorld
     server.Prefixes.Add("http://127.0.0.1:" + port + "/");
     server.Start();
     int requests = 0;
-    Task.Run(() => {
+    // Its own thread, and pool threads ready at once: the test itself holds a pool thread, and the game's requests need others.
+    ThreadPool.SetMinThreads(16, 16);
+    new Thread(() => {
       try
       {
         while (true)
         {
           HttpListenerContext context = server.GetContext();
           Interlocked.Increment(ref requests);
+          context.Response.KeepAlive = false;  // a new connection each check: no request resent on a closed one
           context.Response.Close();
         }
       }
       catch (Exception) { }
-    });
+    }) { IsBackground = true }.Start();
     Environment.SetEnvironmentVariable("GAME_WWW_BASE", "http://127.0.0.1:" + port);
 
     SceneBuilder.Load(SceneBuilder.Circus);
