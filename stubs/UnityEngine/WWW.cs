@@ -26,7 +26,8 @@ namespace UnityEngine
     public WWW(string url)
     {
       this.url = url;
-      Task.Run(() => Get(Redirected(url)));
+      string address = Redirected(url);
+      Task.Run(() => Get(address));
     }
 
     static string Redirected(string url)
