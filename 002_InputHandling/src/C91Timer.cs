@@ -3,10 +3,10 @@ using UnityEngine;
 // Counts the seconds of the level being played (reset by its users).
 public class C91Timer : MonoBehaviour
 {
-  public float seconds;
+    public float seconds;
 
-  void Update()
-  {
-    seconds += Time.deltaTime;
-  }
+    void Update()
+    {
+        seconds += Time.deltaTime;
+    }
 }

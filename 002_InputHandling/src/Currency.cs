@@ -1,10 +1,10 @@
 [System.Serializable]
 public class Currency
 {
-  public enum NAME { TICKET, CANDY }
-  // Workshop's name for NAME; same values, so one casts to the other.
-  public enum TYPE { TICKET, CANDY }
+    public enum NAME { TICKET, CANDY }
+    // Workshop's name for NAME; same values, so one casts to the other.
+    public enum TYPE { TICKET, CANDY }
 
-  public NAME name;
-  public int  value;
+    public NAME name;
+    public int  value;
 }

@@ -1,5 +1,5 @@
 // Anything that conducts the electric signal (Conductor and its subclasses).
 public interface Current
 {
-  void Signal(Current source);
+    void Signal(Current source);
 }

@@ -1,35 +1,35 @@
 // The player's experience: points kept in the player data's progression; every POINTS_PER_LEVEL points is one level, starting at 1.
 public class Experience
 {
-  public const int POINTS_PER_LEVEL = 100;
+    public const int POINTS_PER_LEVEL = 100;
 
-  public delegate void LevelUp(int level);
-  public LevelUp OnLevelUp;
+    public delegate void LevelUp(int level);
+    public LevelUp OnLevelUp;
 
-  private ServiceLayer services;
+    private ServiceLayer services;
 
-  public Experience(ServiceLayer services)
-  {
-    this.services = services;
-  }
+    public Experience(ServiceLayer services)
+    {
+        this.services = services;
+    }
 
-  public int level
-  {
-    get { return 1 + services.playerData.progression.experiencePoints / POINTS_PER_LEVEL; }
-  }
+    public int level
+    {
+        get { return 1 + services.playerData.progression.experiencePoints / POINTS_PER_LEVEL; }
+    }
 
-  public void IncreaseBy(int points)
-  {
-    int previousLevel = level;
-    services.playerData.progression.experiencePoints += points;
+    public void IncreaseBy(int points)
+    {
+        int previousLevel = level;
+        services.playerData.progression.experiencePoints += points;
 
-    if (level > previousLevel)
-      NotifyLevelUp(level);
-  }
+        if (level > previousLevel)
+            NotifyLevelUp(level);
+    }
 
-  private void NotifyLevelUp(int level)
-  {
-    if (OnLevelUp != null)
-      OnLevelUp(level);
-  }
+    private void NotifyLevelUp(int level)
+    {
+        if (OnLevelUp != null)
+            OnLevelUp(level);
+    }
 }

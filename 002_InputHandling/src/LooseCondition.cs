@@ -2,10 +2,10 @@ using UnityEngine;
 
 public class LooseCondition : MonoBehaviour
 {
-  public string reasonKey = "balloon_escaped";
+    public string reasonKey = "balloon_escaped";
 
-  public void Trigger()
-  {
-    MainReferences.GameReferee.LooseConditionTriggered(reasonKey);
-  }
+    public void Trigger()
+    {
+        MainReferences.GameReferee.LooseConditionTriggered(reasonKey);
+    }
 }

@@ -61,12 +61,6 @@ public class CampaignJobTests : TestWorld
   static string Sprite(Component c) { return c.GetComponent<SpriteRenderer>().sprite.name; }
   static List<MapButtons> Buttons { get { return ((GameLevelsOnMapSelectionView)Game.gameLevelselection).buttons; } }
 
-  static bool RunUntil(Func<bool> condition, float seconds = 5f)
-  {
-    for (float t = 0f; t < seconds && !condition(); t += 0.1f) EngineLoop.Run(0.1f);
-    return condition();
-  }
-
   // Taps the first circus on the map, taps through its story dialog and taps to play; the first shot pops what is above the cannon.
   static void PlayFirstLevel()
   {

@@ -41,12 +41,6 @@ public class CircusJobTests : TestWorld
     EngineLoop.Run(3f);
   }
 
-  static bool RunUntil(Func<bool> condition, float seconds = 5f)
-  {
-    for (float t = 0f; t < seconds && !condition(); t += 0.1f) EngineLoop.Run(0.1f);
-    return condition();
-  }
-
   // Back on the map, settled, then to the section beside the campaign (a tap that stays on the map slides it back there).
   static void ToMap(string arrow)
   {

@@ -6,27 +6,6 @@ using Xunit;
 // Jobs 8 and 9: the level editor on a new player level, and saving, uploading, playtesting, editing and deleting it.
 public class EditorJobTests : TestWorld
 {
-  PresentationLayer game;
-  LevelEditor editor;
-
-  void OpenNewPlayerLevel()
-  {
-    Program.Open(SceneBuilder.Circus);
-    EngineLoop.Run(3f);
-    game = MainReferences.PresentationLayer;
-    editor = game.editor;
-    game.OnUserCreatePlayerLevel();
-    EngineLoop.Run(0.5f);
-  }
-
-  // Drags a component out of its instantiator button of the vertical tab.
-  static void DragIn(string component, float x, float y)
-  {
-    Vector3 button = GameObject.Find(component + "Instantiator").transform.position;
-    Program.Drag(button.x, button.y, x, y);
-    EngineLoop.Run(1f);
-  }
-
   static Transform At(Transform container, float x, float y)
   {
     return container.Cast<Transform>().FirstOrDefault(t => Vector2.Distance(t.position, new Vector2(x, y)) < 0.01f);
@@ -38,11 +17,6 @@ public class EditorJobTests : TestWorld
     EngineLoop.Run(0.2f);
     game.OnUserEditPlayerLevel(id);
     EngineLoop.Run(0.5f);
-  }
-
-  static void Near(float x, float y, PositionData p)
-  {
-    Assert.True(Vector2.Distance(new Vector2(x, y), new Vector2(p.X, p.Y)) < 0.01f, "at " + p.X + ", " + p.Y);
   }
 
   string ServerState() { return File.ReadAllText(Path.Combine(serverFolder, "server.json")); }

@@ -6,52 +6,12 @@ using Xunit;
 // cannon force and ropes.
 public class EditorToolsJobTests : TestWorld
 {
-  PresentationLayer game;
-  LevelEditor editor;
-
-  void OpenNewPlayerLevel(LevelEditor.TypeOfGUI menu = LevelEditor.TypeOfGUI.VerticalTab)
-  {
-    Program.Open(SceneBuilder.Circus);
-    EngineLoop.Run(3f);
-    game = MainReferences.PresentationLayer;
-    editor = game.editor;
-    editor.typeOfEditorMenu = menu;
-    game.OnUserCreatePlayerLevel();
-    EngineLoop.Run(0.5f);
-  }
-
-  static void DragIn(string component, float x, float y)
-  {
-    Vector3 button = GameObject.Find(component + "Instantiator").transform.position;
-    Program.Drag(button.x, button.y, x, y);
-    EngineLoop.Run(1f);
-  }
-
-  // A finger held still on the point for longer than a long touch.
-  static void Hold(float x, float y)
-  {
-    Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f));
-    Input.Feed(s, TouchPhase.Began);
-    EngineLoop.Frame();
-    for (float t = 0f; t < 1.3f; t += Time.deltaTime) { Input.Feed(s, TouchPhase.Stationary); EngineLoop.Frame(); }
-    Input.Feed(s, TouchPhase.Ended);
-    EngineLoop.Run(0.1f);
-  }
-
   EditorComponentTerrain Terrain { get { return editor.uiTerrainsContainer.GetChild(0).GetComponent<EditorComponentTerrain>(); } }
 
   static Vector2[] Nodes(EditorComponentTerrain terrain)
   {
     return terrain.transform.Cast<Transform>().Select(n => (Vector2)n.position).ToArray();
   }
-
-  static void Near(Vector2[] expected, Vector2[] actual)
-  {
-    Assert.Equal(expected.Length, actual.Length);
-    for (int i = 0; i < expected.Length; i++) Assert.True(Vector2.Distance(expected[i], actual[i]) < 0.01f, expected[i] + " != " + actual[i]);
-  }
-
-  static void Near(Vector2 expected, Vector2 actual) { Near(new[] { expected }, new[] { actual }); }
 
   void SaveAndReopen()
   {
@@ -87,7 +47,7 @@ public class EditorToolsJobTests : TestWorld
   {
     OpenNewPlayerLevel();
     DragIn("Terrain", 2f, -3f);
-    Hold(2f, -3f);
+    Program.Hold(2f, -3f, 1.3f);
     Program.Tap(2f, -4f);                   // the addition node in the middle of the long bottom edge
     Assert.Equal(5, Terrain.terrainView.path.pathVerts.Count);
 
@@ -96,12 +56,12 @@ public class EditorToolsJobTests : TestWorld
     Assert.Contains(Nodes(Terrain), n => Vector2.Distance(n, new Vector2(6, -2)) < 0.01f);
     Assert.Contains(Terrain.terrainView.collider.points, n => Vector2.Distance(n, new Vector2(6, -2)) < 0.01f);
 
-    Hold(2f, -3f);
+    Program.Hold(2f, -3f, 1.3f);
     Program.Tap(-2f, -2f);                  // a node in deletion mode
-    Hold(2f, -3f);
+    Program.Hold(2f, -3f, 1.3f);
     Program.Tap(2f, -4f);
     Assert.Equal(3, Terrain.terrainView.path.pathVerts.Count);
-    Hold(2f, -3.5f);
+    Program.Hold(2f, -3.5f, 1.3f);
     Program.Tap(-2f, -4f);                  // not below three nodes
     Assert.Equal(3, Terrain.terrainView.path.pathVerts.Count);
     Assert.Equal(3, Nodes(Terrain).Length);
@@ -114,7 +74,7 @@ public class EditorToolsJobTests : TestWorld
     DragIn("CRATE", 2f, 1f);
     Transform crate = editor.interactablesContainer.GetChild(0);
     Assert.Null(GameObject.Find("RotationGizmo(Clone)"));
-    Hold(2f, 1f);
+    Program.Hold(2f, 1f, 1.3f);
     Assert.NotNull(GameObject.Find("RotationGizmo(Clone)"));
     Program.Drag(3.5f, 1f, 2f, 2.5f);       // the gizmo's handle, a quarter turn round
     float angle = crate.rotation.eulerAngles.z;

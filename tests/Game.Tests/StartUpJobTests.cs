@@ -113,7 +113,7 @@ public class StartUpJobTests : TestWorld
     Assert.False(services.infrastructure.connectivityMonitor.onlineMonitorWaitingScreen.gameObject.activeSelf);
   }
 
-  static void RunUntil(Func<bool> done)
+  static void RunInRealTimeUntil(Func<bool> done)
   {
     Stopwatch clock = Stopwatch.StartNew();
     while (!done() && clock.Elapsed.TotalSeconds < 20)
@@ -158,12 +158,12 @@ public class StartUpJobTests : TestWorld
     float failedAt = -1f;
     monitor.onConnectionStableLoop += () => stable.Add(Time.time);
     monitor.onConnectionFailed += () => failedAt = Time.time;
-    RunUntil(() => stable.Count == 2);
+    RunInRealTimeUntil(() => stable.Count == 2);
     Assert.InRange(stable[1] - stable[0], 10f, 13f); // game time also runs while the local answer is on its way
     Assert.False(monitor.onlineMonitorWaitingScreen.gameObject.activeSelf);
 
     server.Stop();
-    RunUntil(() => failedAt >= 0f);
+    RunInRealTimeUntil(() => failedAt >= 0f);
     Assert.InRange(failedAt - stable[1], 40f, 46f);
     Assert.Equal(2, requests);
     Assert.Equal(NoConnection, monitor.onlineMonitorWaitingScreen.noConnectionLabel.text);

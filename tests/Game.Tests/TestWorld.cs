@@ -25,6 +25,45 @@ public abstract class TestWorld : IDisposable
     EngineLoop.Reset();
   }
 
+  protected PresentationLayer game;
+  protected LevelEditor editor;
+
+  // The circus as the start program opens it, then the editor on a new player level.
+  protected void OpenNewPlayerLevel(LevelEditor.TypeOfGUI menu = LevelEditor.TypeOfGUI.VerticalTab)
+  {
+    Program.Open(SceneBuilder.Circus);
+    EngineLoop.Run(3f);
+    game = MainReferences.PresentationLayer;
+    editor = game.editor;
+    editor.typeOfEditorMenu = menu;
+    game.OnUserCreatePlayerLevel();
+    EngineLoop.Run(0.5f);
+  }
+
+  // Drags a component out of its instantiator button of the vertical tab.
+  protected static void DragIn(string component, float x, float y)
+  {
+    Vector3 button = GameObject.Find(component + "Instantiator").transform.position;
+    Program.Drag(button.x, button.y, x, y);
+    EngineLoop.Run(1f);
+  }
+
+  protected static bool RunUntil(Func<bool> condition, float seconds = 5f)
+  {
+    for (float t = 0f; t < seconds && !condition(); t += 0.1f) EngineLoop.Run(0.1f);
+    return condition();
+  }
+
+  protected static void Near(Vector2[] expected, Vector2[] actual)
+  {
+    Assert.Equal(expected.Length, actual.Length);
+    for (int i = 0; i < expected.Length; i++) Assert.True(Vector2.Distance(expected[i], actual[i]) < 0.01f, expected[i] + " != " + actual[i]);
+  }
+
+  protected static void Near(Vector2 expected, Vector2 actual) { Near(new[] { expected }, new[] { actual }); }
+
+  protected static void Near(float x, float y, PositionData p) { Near(new Vector2(x, y), new Vector2(p.X, p.Y)); }
+
   public void Dispose()
   {
     EngineLoop.Reset();
