@@ -89,12 +89,15 @@ public static class Program
   }
 
   // A touch that moves from the first point to the second in steps, one a frame. A UIDragDropItem under the start
-  // point gets NGUI's drag messages, as NGUI's camera would send them.
+  // point gets NGUI's drag messages, as NGUI's camera would send them; a body tagged "Button" there (the Soccer
+  // menu's spring button cap) is pushed along by the finger and let go on release.
   public static void Drag(float x1, float y1, float x2, float y2)
   {
     if (Camera.main == null) return;
     Vector2 from = ToScreen(x1, y1), to = ToScreen(x2, y2), last = from;
     UIDragDropItem item = DragDropItemAt(from);
+    Rigidbody2D pushed = ButtonAt(from);
+    if (pushed != null) pushed.isKinematic = true;
     Input.Feed(from, TouchPhase.Began);
     if (item != null) item.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
     EngineLoop.Frame();
@@ -103,11 +106,13 @@ public static class Program
       Vector2 p = Vector2.Lerp(from, to, (float)i / DragSteps);
       Input.Feed(p, TouchPhase.Moved);
       if (item != null) item.SendMessage("OnDrag", p - last, SendMessageOptions.DontRequireReceiver);
+      if (pushed != null) pushed.MovePosition(pushed.position + new Vector2(x2 - x1, y2 - y1) / DragSteps);
       last = p;
       EngineLoop.Frame();
     }
     Input.Feed(to, TouchPhase.Ended);
     if (item != null) item.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+    if (pushed != null) pushed.isKinematic = false;
     EngineLoop.Frame();
     EngineLoop.Run(0.1f);
   }
@@ -119,6 +124,13 @@ public static class Program
       UIDragDropItem item = hit.collider.GetComponent<UIDragDropItem>();
       if (item != null && item.gameObject.activeInHierarchy) return item;
     }
+    return null;
+  }
+
+  static Rigidbody2D ButtonAt(Vector2 screen)
+  {
+    foreach (RaycastHit2D hit in Physics2D.GetRayIntersectionAll(Camera.main.ScreenPointToRay(screen), 100000f))
+      if (hit.collider.tag == "Button") return hit.rigidbody;
     return null;
   }
 
@@ -162,6 +174,10 @@ public static class Program
     if (label != null && label.text != "") text.Append(" \"").Append(label.text).Append('"');
     SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();
     if (sprite != null && sprite.sprite != null && sprite.sprite.name != "blank") text.Append(" [").Append(sprite.sprite.name).Append(']');
+    UI2DSprite sprite2D = t.GetComponent<UI2DSprite>();
+    if (sprite2D != null && sprite2D.sprite2D != null) text.Append(" [").Append(sprite2D.sprite2D.name).Append(']');
+    UISprite uiSprite = t.GetComponent<UISprite>();
+    if (uiSprite != null && !string.IsNullOrEmpty(uiSprite.spriteName)) text.Append(" [").Append(uiSprite.spriteName).Append(']');
     if (sprite != null && sprite.color != Color.white) text.Append(" color=").Append(sprite.color);
     if (sprite != null && !sprite.enabled) text.Append(" (hidden)");
     float angle = t.rotation.eulerAngles.z;

@@ -9,7 +9,7 @@ public class SoccerTests : TestWorld
   static string Sprites(string button)
   {
     string names = "";
-    foreach (UI2DSprite star in Button(button + "/Stars").GetComponentsInChildren<UI2DSprite>()) names += star.sprite2D.name + " ";
+    foreach (string line in Program.Show(button + "/Stars").Split('\n')) if (line.EndsWith("]")) names += line.Substring(line.IndexOf('[') + 1).TrimEnd(']') + " ";
     return names.Trim();
   }
 
@@ -39,6 +39,10 @@ public class SoccerTests : TestWorld
 
     Application.LoadLevel("Soccer - MainMenu");
     EngineLoop.Run(0.1f);
+    Assert.StartsWith("Grid (20, 0)", Program.Show("Grid"));
+    Program.Execute("drag 0 1.2 0 0");
+    EngineLoop.Run(1f);
+    Assert.StartsWith("Grid (0, 0)", Program.Show("Grid"));
     Assert.Equal("yesStar yesStar yesStar", Sprites("Level 2"));
     Assert.Equal("noStar noStar noStar", Sprites("Level 3"));
     Assert.True(Button("Level 4/Stars").activeSelf);
