@@ -1291,7 +1291,6 @@ public static class SceneBuilder
     button.mapLabel = Text("Label", b);
     if (!ownCircus) return b;
     CurrencyGenerator generator = Add<CurrencyGenerator>(b);
-    generator.storedLabel = Text("Stored", b, "", 0f, -1f);
     ((OwnCircusButton)button).ticketMachine = generator;
     OwnCircusController controller = Add<OwnCircusController>(b);
     controller.onlineColor = Color.green;

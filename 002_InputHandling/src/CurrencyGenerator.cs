@@ -15,14 +15,11 @@ public class CurrencyGenerator : MonoBehaviour {
     public int capacity = 50;
     [ReadOnly] public int stored;
 
-    public TextMesh storedLabel;
-
     private DateTime generatingSince;
 
     void Start () {
         stored = PlayerPrefs.GetInt(ID, 0);
         generatingSince = new DateTime(long.Parse(PlayerPrefs.GetString(ID + "_since", DateTime.UtcNow.Ticks.ToString())), DateTimeKind.Utc);
-        UpdateLabel();
     }
 
     void Update () {
@@ -37,17 +34,12 @@ public class CurrencyGenerator : MonoBehaviour {
             stored = Mathf.Min(capacity, stored + generated);
             generatingSince = generatingSince.AddMinutes(generated / Code91Parameters.CURRENCY_GENERATED_OVER_TIME_SPEED);
             Save();
-            UpdateLabel();
         }
     }
 
     private void Save () {
         PlayerPrefs.SetInt(ID, stored);
         PlayerPrefs.SetString(ID + "_since", generatingSince.Ticks.ToString());
-    }
-
-    private void UpdateLabel () {
-        storedLabel.text = stored.ToString();
     }
 
 }

@@ -31,9 +31,7 @@ namespace UnityEngine
         return dir;
       }
     }
-    public static string dataPath { get { return AppContext.BaseDirectory; } }
     public static bool isPlaying { get { return true; } }
-    public static bool isEditor { get { return false; } }
     public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
     public static string identifier { get { return "com.code91.circus"; } }
     public static string version { get { return "1.0"; } }

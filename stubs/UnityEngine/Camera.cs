@@ -53,12 +53,6 @@ namespace UnityEngine
       return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
     }
 
-    public Vector3 WorldToViewportPoint(Vector3 position)
-    {
-      Vector3 s = WorldToScreenPoint(position);
-      return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-    }
-
     public Ray ScreenPointToRay(Vector3 position)
     {
       return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), new Vector3(0f, 0f, 1f));

@@ -119,7 +119,6 @@ namespace UnityEngine
     private Vector2[] pts = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
 
     public Vector2[] points { get { return (Vector2[])pts.Clone(); } set { pts = (Vector2[])value.Clone(); } }
-    public int pointCount { get { return pts.Length; } }
 
     internal override Shape2D WorldShape() { return Shape2D.Paths(new[] { ToWorld(pts) }, false); }
   }

@@ -57,6 +57,5 @@ namespace UnityEngine
           MessageCache.Call(mb, value ? MessageCache.Of(mb).OnEnable : MessageCache.Of(mb).OnDisable, null);
       }
     }
-    public bool isActiveAndEnabled { get { return isEnabled && !isDestroyed && go.activeInHierarchy; } }
   }
 }

@@ -74,13 +74,6 @@ namespace UnityEngine
         if (!mb.isDestroyed && mb.awoken) MessageCache.Call(mb, MessageCache.Of(mb).OnApplicationQuit, null);
     }
 
-    public static void Pause(bool paused)
-    {
-      foreach (MonoBehaviour mb in behaviours.ToArray())
-        if (!mb.isDestroyed && mb.awoken && mb.isEnabled && mb.go.activeInHierarchy)
-          MessageCache.Call(mb, MessageCache.Of(mb).OnApplicationPause, paused);
-    }
-
     public static void Reset()
     {
       foreach (GameObject g in gameObjects)
@@ -260,7 +253,6 @@ namespace UnityEngine
       foreach (GameObject g in gameObjects.ToArray())
         if (!g.isDestroyed && g.transform.parentTr == null && !g.dontDestroyOnLoad && !g.isAsset) DestroyNow(g, true);
       SceneManager.activeSceneName = name;
-      Time.levelLoadTime = Time.t;
       if (LoadSceneHandler != null) Guard(() => LoadSceneHandler(name));
       else Debug.LogWarning("No scene handler: scene '" + name + "' was not built.");
     }

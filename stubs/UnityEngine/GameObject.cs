@@ -181,19 +181,5 @@ namespace UnityEngine
       }
       return null;
     }
-    public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-    public static GameObject FindGameObjectWithTag(string tag)
-    {
-      foreach (GameObject g in EngineLoop.gameObjects)
-        if (!g.isDestroyed && g.objectTag == tag && g.activeInHierarchy) return g;
-      return null;
-    }
-    public static GameObject[] FindGameObjectsWithTag(string tag)
-    {
-      var list = new List<GameObject>();
-      foreach (GameObject g in EngineLoop.gameObjects)
-        if (!g.isDestroyed && g.objectTag == tag && g.activeInHierarchy) list.Add(g);
-      return list.ToArray();
-    }
   }
 }

@@ -47,9 +47,6 @@ namespace UnityEngine
       mouseHeld = !ended;
     }
 
-    // Host: the key goes down (and counts as held) for the next frame.
-    public static void PressKey(KeyCode key) { keys.Add(key); }
-
     // After LateUpdate: down/up flags last one frame; an ended touch is gone; a held one becomes stationary.
     internal static void EndFrame()
     {
@@ -76,7 +73,6 @@ namespace UnityEngine
     public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
     public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
     public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-    public static bool GetKey(KeyCode key) { return keys.Contains(key); }
     public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
   }
 }

@@ -46,7 +46,6 @@ namespace UnityEngine
   public abstract class AnchoredJoint2D : Joint2D
   {
     public Vector2 anchor { get; set; }
-    public Vector2 connectedAnchor { get; set; }
   }
 
   public class HingeJoint2D : AnchoredJoint2D { }

@@ -58,13 +58,5 @@ namespace UnityEngine
       return JsonSerializer.Deserialize(json, type, compact);
     }
 
-    public static void FromJsonOverwrite(string json, object objectToOverwrite)
-    {
-      if (string.IsNullOrEmpty(json)) return;
-      using (JsonDocument doc = JsonDocument.Parse(json))
-        foreach (FieldInfo f in Cloner.SerializedFields(objectToOverwrite.GetType()))
-          if (!typeof(Object).IsAssignableFrom(f.FieldType) && doc.RootElement.TryGetProperty(f.Name, out JsonElement e))
-            f.SetValue(objectToOverwrite, e.Deserialize(f.FieldType, compact));
-    }
   }
 }

@@ -8,20 +8,15 @@ namespace UnityEngine
     public const float PI = (float)Math.PI;
     public const float Infinity = float.PositiveInfinity;
     public const float NegativeInfinity = float.NegativeInfinity;
-    public const float Deg2Rad = PI / 180f;
     public const float Rad2Deg = 180f / PI;
-    public static readonly float Epsilon = float.Epsilon;
 
     public static float Abs(float f) { return Math.Abs(f); }
     public static int Abs(int i) { return Math.Abs(i); }
     public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
     public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-    public static float Exp(float p) { return (float)Math.Exp(p); }
     public static float Log(float f) { return (float)Math.Log(f); }
-    public static float Log10(float f) { return (float)Math.Log10(f); }
     public static float Sin(float f) { return (float)Math.Sin(f); }
     public static float Cos(float f) { return (float)Math.Cos(f); }
-    public static float Tan(float f) { return (float)Math.Tan(f); }
     public static float Asin(float f) { return (float)Math.Asin(f); }
     public static float Acos(float f) { return (float)Math.Acos(f); }
     public static float Atan(float f) { return (float)Math.Atan(f); }
@@ -37,35 +32,11 @@ namespace UnityEngine
     public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
     public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
     public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
-    public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-    public static float Floor(float f) { return (float)Math.Floor(f); }
-    public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-    public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-    public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
     public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-    public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
     public static float MoveTowards(float current, float target, float maxDelta)
     {
       return Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-    }
-    public static float SmoothStep(float from, float to, float t)
-    {
-      t = Clamp01(t);
-      t = -2f * t * t * t + 3f * t * t;
-      return to * t + from * (1f - t);
-    }
-    public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
-    public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
-    public static float DeltaAngle(float current, float target)
-    {
-      float d = Repeat(target - current, 360f);
-      return d > 180f ? d - 360f : d;
-    }
-    public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
-    public static bool Approximately(float a, float b)
-    {
-      return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
     }
   }
 
@@ -73,7 +44,6 @@ namespace UnityEngine
   {
     static System.Random rng = new System.Random();
 
-    public static void InitState(int seed) { rng = new System.Random(seed); }
     public static float value { get { return (float)rng.NextDouble(); } }
     public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
     public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
@@ -98,10 +68,6 @@ namespace UnityEngine
     public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
     public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
     public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-    public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-    public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-    public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-    public static Color grey { get { return gray; } }
     public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
     public static Color Lerp(Color a, Color b, float t)
@@ -129,7 +95,6 @@ namespace UnityEngine
 
     public Vector3 center { get { return m_Center; } set { m_Center = value; } }
     public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-    public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
     public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
     public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
 
@@ -139,15 +104,8 @@ namespace UnityEngine
       Vector3 lo = min, hi = max;
       return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
     }
-    public bool Intersects(Bounds o)
-    {
-      Vector3 lo = min, hi = max, olo = o.min, ohi = o.max;
-      return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-    }
     public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
     public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-    public void Expand(float amount) { m_Extents += Vector3.one * (amount * 0.5f); }
-    public Vector3 ClosestPoint(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
     public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
   }
 
@@ -167,13 +125,6 @@ namespace UnityEngine
     {
       if (string.IsNullOrEmpty(layerName)) return -1;
       return Array.IndexOf(layerNames, layerName);
-    }
-    public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? layerNames[layer] : ""; }
-    public static int GetMask(params string[] names)
-    {
-      int mask = 0;
-      foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-      return mask;
     }
   }
 }

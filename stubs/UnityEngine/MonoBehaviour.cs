@@ -11,8 +11,6 @@ namespace UnityEngine
     internal bool awoken, started;
     internal MessageCache messages;
 
-    public static void print(object message) { Debug.Log(message); }
-
     public Coroutine StartCoroutine(IEnumerator routine) { return CoroutineRunner.Start(this, routine, null); }
     public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
     public Coroutine StartCoroutine(string methodName, object value)
@@ -31,10 +29,8 @@ namespace UnityEngine
     public void StopCoroutine(string methodName) { CoroutineRunner.Stop(this, c => c.methodName == methodName); }
     public void StopCoroutine(IEnumerator routine) { CoroutineRunner.Stop(this, c => c.root == routine); }
     public void StopCoroutine(Coroutine routine) { CoroutineRunner.Stop(this, c => c == routine); }
-    public void StopAllCoroutines() { CoroutineRunner.Stop(this, c => true); }
 
     public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
-    public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
     public void CancelInvoke() { EngineLoop.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
     public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
     public bool IsInvoking() { return EngineLoop.invokes.Exists(i => ReferenceEquals(i.owner, this)); }
@@ -49,7 +45,7 @@ namespace UnityEngine
     static readonly Dictionary<Type, MessageCache> byType = new Dictionary<Type, MessageCache>();
     static readonly Dictionary<(Type, string, int), Method> byName = new Dictionary<(Type, string, int), Method>();
 
-    public Method Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause;
+    public Method Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit;
 
     public static MessageCache Of(MonoBehaviour mb)
     {
@@ -62,7 +58,7 @@ namespace UnityEngine
           Awake = Find(t, "Awake", 0), OnEnable = Find(t, "OnEnable", 0), Start = Find(t, "Start", 0),
           Update = Find(t, "Update", 0), FixedUpdate = Find(t, "FixedUpdate", 0), LateUpdate = Find(t, "LateUpdate", 0),
           OnDisable = Find(t, "OnDisable", 0), OnDestroy = Find(t, "OnDestroy", 0),
-          OnApplicationQuit = Find(t, "OnApplicationQuit", 0), OnApplicationPause = Find(t, "OnApplicationPause", 1)
+          OnApplicationQuit = Find(t, "OnApplicationQuit", 0)
         };
         byType[t] = m;
       }

@@ -33,20 +33,11 @@ namespace UnityEngine
     static void Write() { File.WriteAllText(storePath, JsonSerializer.Serialize(store)); }
 
     public static int GetInt(string key, int defaultValue = 0) { return Current().ints.TryGetValue(key, out int v) ? v : defaultValue; }
-    public static float GetFloat(string key, float defaultValue = 0f) { return Current().floats.TryGetValue(key, out float v) ? v : defaultValue; }
     public static string GetString(string key, string defaultValue = "") { return Current().strings.TryGetValue(key, out string v) ? v : defaultValue; }
 
     public static void SetInt(string key, int value) { Remove(key); store.ints[key] = value; Write(); }
-    public static void SetFloat(string key, float value) { Remove(key); store.floats[key] = value; Write(); }
     public static void SetString(string key, string value) { Remove(key); store.strings[key] = value; Write(); }
 
-    public static bool HasKey(string key)
-    {
-      Store s = Current();
-      return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
-    }
-    public static void DeleteKey(string key) { Remove(key); Write(); }
-    public static void DeleteAll() { Store s = Current(); s.ints.Clear(); s.floats.Clear(); s.strings.Clear(); Write(); }
     public static void Save() { Current(); Write(); }
 
     static void Remove(string key)

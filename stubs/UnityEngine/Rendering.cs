@@ -29,7 +29,6 @@ namespace UnityEngine
     public bool enabled { get; set; } = true;
     public Material sharedMaterial { get; set; }
     public string sortingLayerName { get; set; } = "Default";
-    public int sortingOrder { get; set; }
 
     // As Unity: this renderer's own copy of its shared material, made on first use.
     public Material material

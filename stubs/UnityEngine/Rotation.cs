@@ -41,23 +41,6 @@ namespace UnityEngine
       float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
       return d > 0.999999f ? 0f : (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
     }
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-    public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-    {
-      float d = Dot(a, b);
-      if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-      if (d > 0.9995f) return Lerp(a, b, t);
-      double th = Math.Acos(d), s = Math.Sin(th);
-      float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
-      return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-    }
-    public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-    {
-      t = Mathf.Clamp01(t);
-      if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-      var q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
-      return q.Normalized();
-    }
     Quaternion Normalized()
     {
       float m = (float)Math.Sqrt(Dot(this, this));
@@ -206,16 +189,6 @@ namespace UnityEngine
     public Vector3 MultiplyPoint3x4(Vector3 p)
     {
       return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
-    }
-    public Vector3 MultiplyPoint(Vector3 p)
-    {
-      Vector3 r = MultiplyPoint3x4(p);
-      float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-      return w == 0f ? r : r / w;
-    }
-    public Vector3 MultiplyVector(Vector3 v)
-    {
-      return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
     }
   }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine.SceneManagement
     readonly string sceneName;
     internal Scene(string name) { sceneName = name; }
     public string name { get { return sceneName; } }
-    public int buildIndex { get { return EngineLoop.sceneNames.IndexOf(sceneName); } }
     public bool IsValid() { return !string.IsNullOrEmpty(sceneName); }
   }
 

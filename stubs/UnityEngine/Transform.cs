@@ -49,12 +49,6 @@ namespace UnityEngine
     }
     static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
-    public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
-    public bool IsChildOf(Transform p)
-    {
-      for (Transform t = this; t != null; t = t.parentTr) if (t == p) return true;
-      return false;
-    }
     public Transform Find(string n)
     {
       Transform t = this;
@@ -67,7 +61,6 @@ namespace UnityEngine
       }
       return t;
     }
-    public Transform FindChild(string n) { return Find(n); }
     public int GetSiblingIndex() { return parentTr != null ? parentTr.children.IndexOf(this) : 0; }
     public void SetSiblingIndex(int index)
     {
@@ -76,7 +69,6 @@ namespace UnityEngine
       parentTr.children.Insert(Mathf.Clamp(index, 0, parentTr.children.Count), this);
     }
     public void SetAsFirstSibling() { SetSiblingIndex(0); }
-    public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
     public Vector3 localPosition { get { return lp; } set { lp = value; } }
     public Quaternion localRotation { get { return lr; } set { lr = value; } }
@@ -111,9 +103,6 @@ namespace UnityEngine
     }
     public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
     public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-    public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-    public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-    public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
     public Matrix4x4 localToWorldMatrix
     {
       get

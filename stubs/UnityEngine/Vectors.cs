@@ -42,10 +42,8 @@ namespace UnityEngine
       if (d < 1e-15f) return 0f;
       return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
     }
-    public static float SignedAngle(Vector2 from, Vector2 to) { return Angle(from, to) * Math.Sign(from.x * to.y - from.y * to.x); }
     public static Vector2 Min(Vector2 a, Vector2 b) { return new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y)); }
     public static Vector2 Max(Vector2 a, Vector2 b) { return new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y)); }
-    public static Vector2 Perpendicular(Vector2 v) { return new Vector2(-v.y, v.x); }
 
     public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
     public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -112,11 +110,6 @@ namespace UnityEngine
       float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
       if (d < 1e-15f) return 0f;
       return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
-    }
-    public static Vector3 Project(Vector3 v, Vector3 onNormal)
-    {
-      float s = Dot(onNormal, onNormal);
-      return s < 1e-15f ? zero : onNormal * (Dot(v, onNormal) / s);
     }
     public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
     public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }

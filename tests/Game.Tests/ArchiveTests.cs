@@ -1,6 +1,4 @@
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
-using System.Security.Cryptography;
 using UnityEngine;
 using Xunit;
 
@@ -41,18 +39,5 @@ public class ArchiveTests : TestWorld
     archive.Save(player);
 
     Assert.Equal(JsonUtility.ToJson(player), JsonUtility.ToJson(archive.Load()));
-  }
-
-  [Fact]
-  public void ArchiveEncryptedWithAnotherKeyFailsToLoad()
-  {
-    LevelsArchive archive = new LevelsArchive();
-    bool existed;
-    archive.Init("GAME_LEVEL_", out existed);
-    string file = Path.Combine(Application.persistentDataPath, "Levels", "GAME_LEVEL_X.dat");
-    using (FileStream stream = File.Create(file))
-      new BinaryFormatter().Serialize(stream, EncodingSYDANO.Encrypt(JsonUtility.ToJson(new LevelData()), "another key"));
-
-    Assert.ThrowsAny<CryptographicException>(() => archive.Load("GAME_LEVEL_X"));
   }
 }

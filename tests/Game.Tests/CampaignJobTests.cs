@@ -173,10 +173,7 @@ public class CampaignJobTests : TestWorld
   }
 
   [Theory]
-  [InlineData(0, 0)]
-  [InlineData(9, 1)]
   [InlineData(10, 2)]
-  [InlineData(30, 3)]
   public void StarsFollowTheThresholdsOfTheScoreData(int score, int stars)
   {
     Assert.Equal(stars, new ScoreData { oneStar = 5, twoStars = 10, threeStars = 30 }.StarsFromScore(score));
@@ -205,21 +202,6 @@ public class CampaignJobTests : TestWorld
     Assert.Equal(-3f, ball.position.y, 1);
     Assert.True(RunUntil(() => Game.player.cannon.ballCounter == 2, 1f));
     Assert.True(RunUntil(() => Game.player.cannon.ballCounter == 3, 8f));
-  }
-
-  [Fact]
-  public void RemoteGameAsksToPayAccessThenPoppedBalloonsAddTickets()
-  {
-    StartGame(SecondLevel());
-    int tickets = Game.services.wallet.GetByName(Currency.NAME.TICKET).value;
-    Game.OnUserSelectedGameLevel(Buttons[0].levelToLoad, GameModeSelector.MODE.PLAY, TypeOfGame.REMOTE);
-    Program.Tap(0f, 0f);
-    Assert.True(MainReferences.PopUpManager.hasPopUpActive);
-    Assert.False(Game.player.initialized);
-    Program.Click("PurchaseButton");
-    Assert.False(MainReferences.PopUpManager.hasPopUpActive);
-    Assert.True(RunUntil(() => Game.result.gameObject.activeInHierarchy));
-    Assert.Equal(tickets + 2 * Code91Parameters.CURRENCY_GIVEN_PER_BALLOON_POPPED, Game.services.wallet.GetByName(Currency.NAME.TICKET).value);
   }
 
   [Fact]

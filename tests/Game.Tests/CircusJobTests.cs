@@ -121,7 +121,7 @@ public class CircusJobTests : TestWorld
 
     PlayerPrefs.SetInt("PFO_CG_C1", 7);
     Start("Alice");
-    Assert.Equal(new[] { "0", "7", "0" }, Own.Take(3).Select(b => b.GetComponent<CurrencyGenerator>().storedLabel.text));
+    Assert.Equal(new[] { 0, 7, 0 }, Own.Take(3).Select(b => b.GetComponent<CurrencyGenerator>().stored));
   }
 
   [Fact]
@@ -189,6 +189,7 @@ public class CircusJobTests : TestWorld
     Assert.Equal(1, Services.playerData.progression.trophies);
     Assert.Contains("\"trophies\": 1", Server);
     int tickets = Tickets;
+    Assert.Equal(Roulette.CostOfExtraSpin - 2 + Code91Parameters.CURRENCY_GIVEN_PER_BALLOON_POPPED, tickets);  // the access paid, a ticket a popped balloon
     Program.Click("ExitButton");
     Program.Click("SpinButton");
     EngineLoop.Run(3f);

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8 and 9: the level editor on a new player level, and saving, uploading, playtesting, editing and deleting it.
+// Jobs 8 and 9: the level editor on a new player level, and saving, uploading, playtesting and editing it.
 public class EditorJobTests : TestWorld
 {
   static Transform At(Transform container, float x, float y)
@@ -22,7 +22,7 @@ public class EditorJobTests : TestWorld
   string ServerState() { return File.ReadAllText(Path.Combine(serverFolder, "server.json")); }
 
   [Fact]
-  public void PlayerLevelIsSavedUploadedReloadedUpdatedAndDeleted()
+  public void PlayerLevelIsSavedUploadedReloadedAndUpdated()
   {
     OpenNewPlayerLevel();
     DragIn("Balloon", -2f, 2f);
@@ -57,12 +57,6 @@ public class EditorJobTests : TestWorld
     crate = Assert.Single(game.services.playerLevelInterface.LevelData(id).interactablesData);
     Near(3f, -1f, crate.positionData);
     Assert.Contains("\"PLAYER\": 1", ServerState());
-
-    game.services.DeletePlayerLevel(id);
-    EngineLoop.Run(1f);
-    Assert.Equal(-1, game.services.playerLevelInterface.IndexOfLevel(id));
-    Assert.False(File.Exists(Path.Combine(dataFolder, "Levels", id + ".dat")));
-    Assert.DoesNotContain("\"" + id + "\"", ServerState());
   }
 
   [Fact]

@@ -55,6 +55,9 @@ public class EditorToolsJobTests : TestWorld
     Assert.Equal("Edges can't cross each other", game.toast.label.text);
     Assert.Contains(Nodes(Terrain), n => Vector2.Distance(n, new Vector2(6, -2)) < 0.01f);
     Assert.Contains(Terrain.terrainView.collider.points, n => Vector2.Distance(n, new Vector2(6, -2)) < 0.01f);
+    Program.Drag(6f, -2f, 3f, -3.8f);       // beside the bottom edge
+    Assert.Equal("A node is too close to an edge", game.toast.label.text);
+    Assert.Contains(Nodes(Terrain), n => Vector2.Distance(n, new Vector2(6, -2)) < 0.01f);
 
     Program.Hold(2f, -3f, 1.3f);
     Program.Tap(-2f, -2f);                  // a node in deletion mode

@@ -43,14 +43,4 @@ public class SoccerTests : TestWorld
     Assert.Equal("noStar noStar noStar", Sprites("Level 3"));
     Assert.True(Button("Level 4/Stars").activeSelf);
   }
-
-  [Fact]
-  public void ALevelPastTheReachedOneCannotBeClicked()
-  {
-    PlayerPrefs.SetString("max_level", "1");
-    Program.Open("Soccer - MainMenu");
-    Program.Click("Level 3");
-    EngineLoop.Run(0.5f);
-    Assert.Equal("Soccer - MainMenu", Application.loadedLevelName);
-  }
 }

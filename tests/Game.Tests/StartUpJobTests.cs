@@ -15,8 +15,9 @@ public class StartUpJobTests : TestWorld
 {
   const string NoConnection = "No connection. Check your internet connection and try again.";
 
-  // A campaign level put on (or changed on) the server by a developer through the game's upload protocol.
-  static LevelData Publish(string name, string date, LevelData level = null)
+  // A campaign level put on (or changed on) the server by a developer through the game's upload protocol:
+  // a balloon over the cannon, which shoots straight up with the given force.
+  static LevelData Publish(string name, string date, LevelData level = null, float shot = 0f)
   {
     Environment.SetEnvironmentVariable("GAME_PLAYER_NAME", "Developer");
     new GameSparkAuthentication().AuthorizeDevice("Developer");
@@ -29,6 +30,7 @@ public class StartUpJobTests : TestWorld
       level = new LevelData();
       level.balloonsData.Add(new BalloonData());
       level.balloonsData[0].positionData.Y = 2f;
+      level.cannonData.shotForceData.Y = shot;
     }
     level.informationData.name = name;
     level.informationData.modificationDate = date;
@@ -197,21 +199,23 @@ public class StartUpJobTests : TestWorld
   [Fact]
   public void PlayingALevelSendsMissionEventsAndQuitEndsTheApplication()
   {
-    LevelData level = Publish("First", "2020/01/01 10:00:00");
+    LevelData won = Publish("First", "2020/01/01 10:00:00", shot: 45f);
+    LevelData lost = Publish("Second", "2020/01/01 10:00:00");
     ServiceLayer services = StartGame();
-    Transform circus = Object.FindObjectOfType<GameLevelsOnMapSelectionView>().buttons[0].transform;
-    Assert.True(Program.Tap(circus.position.x, circus.position.y));
-    Object.FindObjectOfType<LooseCondition>().Trigger();
-    EngineLoop.Run(0.5f);
-
-    Assert.True(Program.Click("MapButton"));
-    Assert.True(Program.Tap(circus.position.x, circus.position.y));
-    foreach (WinCondition win in Object.FindObjectsOfType<WinCondition>()) win.Trigger();
-    EngineLoop.Run(0.5f);
+    PresentationLayer game = MainReferences.PresentationLayer;
+    foreach (int circus in new[] { 0, 1 })
+    {
+      Vector3 button = Object.FindObjectOfType<GameLevelsOnMapSelectionView>().buttons[circus].transform.position;
+      Assert.True(Program.Tap(button.x, button.y));
+      while (game.dialogSystem.isDialogActive) Program.Tap(0f, 0f);
+      Program.Tap(0f, 0f);                      // the shot pops the first balloon; the second, with no force, escapes
+      Assert.True(RunUntil(() => game.result.gameObject.activeInHierarchy));
+      Program.Click("MapButton");
+    }
 
     List<DeltaDNA.GameEvent> events = DeltaDNA.DDNA.Instance.recordedEvents;
-    Assert.Equal(new[] { "missionStarted", "missionFailed", "missionStarted", "missionCompleted" }, events.Select(e => e.name));
-    Assert.All(events, e => Assert.Equal(level.identifier, e.parameters["missionName"]));
+    Assert.Equal(new[] { "missionStarted", "missionCompleted", "missionStarted", "missionFailed" }, events.Select(e => e.name));
+    Assert.Equal(new[] { won.identifier, won.identifier, lost.identifier, lost.identifier }, events.Select(e => e.parameters["missionName"]));
 
     bool ended = false;
     services.infrastructure.applicationLifecycle.OnApplicationEnd += () => ended = true;

@@ -7,11 +7,6 @@ public class StartUpTests : TestWorld
   [Fact]
   public void FirstRunSignsInSyncsAndHidesTheLoadingScreen()
   {
-    // A first run is a fresh process: no store amounts from an earlier sign-in (they are added, not replaced).
-    Code91Parameters.MonetizationAmounts.AMOUNTS.Clear();
-    Code91Parameters.MonetizationAmounts.BONUS_AMOUNTS.Clear();
-    Code91Parameters.MonetizationAmounts.INTERCURRENCY_ENABLED.Clear();
-    Code91Parameters.MonetizationAmounts.INTERCURRENCY_PRICE.Clear();
     SceneBuilder.Load(SceneBuilder.Circus);
     ConnectivityMonitor monitor = Object.FindObjectOfType<ConnectivityMonitor>();
     Assert.True(monitor.onlineMonitorWaitingScreen.gameObject.activeSelf);
