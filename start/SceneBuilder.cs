@@ -599,8 +599,14 @@ public static class SceneBuilder
     roulette.spinButton = Button("SpinButton", rouletteObject, -2f, -1.5f, Call(roulette, "FirstSpin")).gameObject;
     roulette.extraSpinButton = Button("ExtraSpinButton", rouletteObject, 0f, -1.5f, Call(roulette, "ExecuteExtraSpin")).gameObject;
     roulette.nextLevelButton = finder;
-    roulette.buttonsDisabledDuringSpin = new List<BoxCollider> { restart.GetComponent<BoxCollider>(), selection.GetComponent<BoxCollider>(), next.GetComponent<BoxCollider>(), (BoxCollider)nextLevelFinder.selfCollider };
+    roulette.buttonsDisabledDuringSpin = new List<BoxCollider> { restart.GetComponent<BoxCollider>(), selection.GetComponent<BoxCollider>(), next.GetComponent<BoxCollider>() };
     roulette.currencyUsedForSpin = Currency.NAME.TICKET;
+    // In Unity its tween brings the roulette back from where LevelResultView.OnDisable parks it when a win shows it.
+    TweenVector3 comeBack = Add<TweenVector3>(rouletteObject);
+    comeBack.from = new Vector3(0f, 6122f, -183.6f);
+    comeBack.to = rouletteObject.transform.localPosition;
+    comeBack.duration = 0.25f;
+    presentation.services.gameReferee.OnGameWin += () => comeBack.Play(true);
     return result;
   }
 
@@ -876,6 +882,7 @@ public static class SceneBuilder
     PopUpCaller menuCaller = ownView.callerToMainOwnCircusMenu = Caller(menuCallerObject, PopUpManager.PopUpType.OwnCircusMenu, "My circus");
     menuCaller.exitEvents.Add(Call(menuCaller, "TerminateAsCancel"));
     ownView.ownCircusMenu = BuildOwnCircusMenu(popUps, ownView, menuCaller);
+    ownView.onClickSharedActions.Add(Call(ownView, "OpenOwnCircusMenu"));
     presentation.playerLevelSelection = ownView;
 
     VisitorsTracker visitors = Add<VisitorsTracker>(Make("VisitorsTracker", own.gameObject));

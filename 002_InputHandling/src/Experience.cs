@@ -1,4 +1,7 @@
+using GameSparks.Api.Requests;
+
 // The player's experience: points kept in the player data's progression; every POINTS_PER_LEVEL points is one level, starting at 1.
+// Each gain posts the level to the XP leaderboard.
 public class Experience
 {
     public const int POINTS_PER_LEVEL = 100;
@@ -22,6 +25,8 @@ public class Experience
     {
         int previousLevel = level;
         services.playerData.progression.experiencePoints += points;
+
+        new LogEventRequest().SetEventKey(SocialWrapper.XP_LEVEL_EVENT).SetEventAttribute(SocialWrapper.XP_LEVEL, level).Send(response => { });
 
         if (level > previousLevel)
             NotifyLevelUp(level);

@@ -101,8 +101,8 @@ public class OwnCircusLevelSelectionView : LevelSelectionViewOnMap {
         button.desiredModeOnClick          = this.desiredModeOnClick;
         button.typeOfGame                  = this.typeOfGame;
         button.onClick                     = new List<EventDelegate>(this.onClickSharedActions);
-        button.onClickEvents              -= NotifyUserSelectedLevel;
-        button.onClickEvents              += NotifyUserSelectedLevel;
+        button.onClickEventFullInformation -= ownCircusMenu.ShowCircusInfo;
+        button.onClickEventFullInformation += ownCircusMenu.ShowCircusInfo;
 
         CurrencyGenerator currencyGenerator = circusButton.GetComponent<CurrencyGenerator>();
         currencyGenerator.index                       = index;

@@ -103,6 +103,9 @@ namespace GameSparks.Core
           string googleId = GooglePlayGames.PlayGamesPlatform.PlayerOfCode(req.GetString("code"));
           if (googleId == null)
             return Error(response, "code", "NOTAUTHORIZED");
+          // A Google account the server doesn't know, connected while a player is signed in, is linked to that player.
+          if (state.players.TryGetValue(sessionUserId ?? "", out me) && !state.players.Values.Any(p => p.googleId == googleId))
+            me.googleId = googleId;
           return SignIn(response, FindOrCreate(p => p.googleId == googleId, p => p.googleId = googleId),
                         request["syncDisplayName"]?.GetValue<bool>() == true ? googleId : req.GetString("displayName"));
         case ".RegistrationRequest":

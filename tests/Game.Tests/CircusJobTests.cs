@@ -128,9 +128,14 @@ public class CircusJobTests : TestWorld
   public void PromotingAnOwnCircusPaysSetsItsVisibilityAndReuploadsIt()
   {
     Start("Alice");
+    PlayerPrefs.SetInt("PFO_CG_C0", 3);
     SaveCircuses(1);
     ToMap("LeftArrow");
     Program.Tap(-6f, 2f);
+    OwnCircusMenu menu = UnityEngine.Object.FindObjectOfType<OwnCircusMenu>();
+    Assert.Equal(new[] { "Online", "3 / 50" }, new[] { menu.indicatorLabel.text, menu.ticketsAccumulatedLabel.text });
+    Assert.True(menu.collectButton.activeInHierarchy && menu.promotePanel.activeInHierarchy);
+    Program.Click("OpenCircusButton");
     Assert.Equal(MODE.TEST_OWN, Mode);
     Services.wallet.IncreaseBy(Currency.NAME.CANDY, Code91Parameters.BOOSTING_VISIBILITY_PRICE - 1);
     Program.Click("PromoteButton");
@@ -234,7 +239,7 @@ public class CircusJobTests : TestWorld
     Program.Click("ReloadPvpButton");
     EngineLoop.Run(1f);
     Assert.Equal(2, Pvp.Count);
-    Services.wallet.IncreaseBy(Currency.NAME.TICKET, 10);
+    Services.wallet.IncreaseBy(Currency.NAME.TICKET, 12);
     PayAndPlay(-6f, 2f);
     Assert.True(RunUntil(() => GameObject.Find("SpinButton") != null));
     Program.Click("ExitButton");
@@ -244,5 +249,14 @@ public class CircusJobTests : TestWorld
     Assert.Equal(Pvp[1].levelToLoad, Game.player.levelData.identifier);
     Assert.Equal(MODE.PLAY, Mode);
     Assert.False(Game.player.initialized);
+
+    PayAndPlay(0f, 0f);  // the last circus: from its second win the roulette is back on screen, and there is no next circus
+    Assert.True(RunUntil(() => GameObject.Find("SpinButton") != null));
+    EngineLoop.Run(0.5f);
+    Assert.Equal(-0.5f, GameObject.Find("Roulette").transform.position.y);
+    Program.Click("SpinButton");
+    EngineLoop.Run(3f);
+    Assert.False(Program.Click("NextCircusButton"));
+    Assert.Equal(MODE.RESULT, Mode);
   }
 }

@@ -173,12 +173,25 @@ public class ShopJobTests : TestWorld
     Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dataFolder, "Bob"));
     StartGame();
     string deviceUserId = Services.playerData.userId;
+    // Bob plays before linking: he opens his first own circus, puts a balloon over the cannon aimed straight up and wins its play-test.
+    Program.Click("LeftArrow");
+    EngineLoop.Run(1f);
+    Program.Tap(-6f, 2f);
+    Program.Click("AcceptButton");
+    EngineLoop.Run(1f);
+    Program.Drag(-5f, -1.4f, -6f, 5f);
+    DragIn("Balloon", -6f, -2f);
+    Program.Click("PlayTestButton");
+    Program.Tap(0f, 0f);
+    EngineLoop.Run(1f);
+    Program.Click("MapButton");
+    EngineLoop.Run(2f);
 
     Program.Click("SocialLinkButton");
     Program.Click("AcceptButton");
     EngineLoop.Run(3f);
     Assert.Equal("Welcome, Bob!", Text("ToastLabel"));
-    Assert.NotEqual(deviceUserId, Services.playerData.userId);
+    Assert.Equal(deviceUserId, Services.playerData.userId);
     Services.socialWrapper.PostTrophyObtainedInLeaderboard();
     EngineLoop.Run(1f);
 
@@ -190,6 +203,8 @@ public class ShopJobTests : TestWorld
     Program.Click("NextLeaderboardButton");
     Assert.True(Shown("XpLevelLeaderboard"));
     Assert.False(Shown("TrophiesLeaderboard"));
+    Assert.Equal(new[] { "1.    Bob 1" }, Rows("XpLevel"));
+    Assert.Equal("1", Text("SelfXP"));
 
     StringWriter output = new StringWriter();
     TextWriter console = Console.Out;
