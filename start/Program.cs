@@ -129,6 +129,8 @@ public static class Program
     if (g == null) return false;
     Collider collider = g.GetComponent<Collider>();
     if (collider != null && !collider.enabled) return false;
+    Collider2D collider2D = g.GetComponent<Collider2D>();
+    if (collider2D != null && !collider2D.enabled) return false;
     g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
     EngineLoop.Run(0.1f);
     return true;

@@ -221,7 +221,7 @@ public static class SceneBuilder
     Art(Make("Background", inside, 0f, 0f, 5f), 18f, 10f);
     // The mode selector's LEVEL_SELECTION view: the older in-circus list, left empty (the map replaced it).
     modeSelector.selection = Add<LevelSelectionView>(Inactive(Make("LevelSelection", inside)));
-    LevelPlayer player = BuildPlayer(game, gui, inputManager, chromaticAberration, chromaticAberrationGUI, scoreCalculator);
+    LevelPlayer player = BuildPlayer(inside, gui, inputManager, chromaticAberration, chromaticAberrationGUI, scoreCalculator);
     player.ball.displacementWave = effects.GetComponentInChildren<DisplacementWaveEffect>(true);
     player.ropeCreator.ropeKnot = Prefab("RopeKnot", prefabRoot);
     player.ropeCreator.wireKnot = Prefab("WireKnot", prefabRoot);
@@ -249,6 +249,7 @@ public static class SceneBuilder
     tutorial.tutorialDialog = NewDialog(0, 2);
     for (int i = 0; i < tutorial.tutorialDialog.messages.Count; i++) tutorial.tutorialDialog.messages[i].overriderKeyString = "tutorial_" + i;
     tutorial.tutorialDialog.onDialogEnd.Add(Call(tutorial, "SetTutorialAsCompleted"));
+    toastTween.onTweenEnd.Add(Call(tutorial, "InitTutorialIfNeeded"));  // the map's location toast: the map shows
 
     foreach (GameObject root in new[] { cameraObject, mainObject, servicesObject, game }) root.SetActive(true);
   }
@@ -396,11 +397,11 @@ public static class SceneBuilder
   }
 
   // ---------------------------------------------------------------- the level player
-  // Outside of InsideOfCircus: the map mode hides that but leaves the player as it is (levels load into an active player).
-  static LevelPlayer BuildPlayer(GameObject game, GameObject gui, InputManager inputManager,
+  // In InsideOfCircus, which the map mode hides: the player stops on the map and is enabled again in a circus.
+  static LevelPlayer BuildPlayer(GameObject inside, GameObject gui, InputManager inputManager,
                                  ChromaticAberration chromaticAberration, ChromaticAberration chromaticAberrationGUI, ScoreCalculator scoreCalculator)
   {
-    GameObject root = Make("LevelPlayer", game);
+    GameObject root = Make("LevelPlayer", inside);
     LevelPlayer player = Add<LevelPlayer>(root);
     player.terrainsContainer = Make("Terrains", root).transform;
     player.balloonsContainer = Make("Balloons", root).transform;
@@ -408,7 +409,7 @@ public static class SceneBuilder
     player.weightsContainer = Make("Weights", root).transform;
     player.waterContainer = Make("Water", root).transform;
     player.uiRopesContainer = player.linksContainer = Make("Links", root).transform; // one container, so ClearAll removes the ropes too
-    player.uiTerrainsContainer = Make("UITerrains", root).transform;
+    player.uiTerrainsContainer = player.terrainsContainer; // one container, so ClearAll removes the terrains too
 
     // Cannon
     GameObject cannonObject = Make("Cannon", root, -6f, -3f);
@@ -464,7 +465,7 @@ public static class SceneBuilder
     Body(kickerObject, RigidbodyType2D.Kinematic, 0f);
     Box(kickerObject, 2.5f, 0.4f);
     Art(kickerObject, 2.5f, 0.4f);
-    ExperienceBasedScaler scaler = Add<ExperienceBasedScaler>(Make("KickerVisual", kickerObject));
+    ExperienceBasedScaler scaler = Add<ExperienceBasedScaler>(kickerObject);
     scaler.initialScale = 1f;
     scaler.finalScale = 1.5f;
     scaler.affectZScale = false;

@@ -150,6 +150,7 @@ public class CharactersDialogSystem : MonoBehaviour
 	{
 		foreach (CharacterTalkingAnimations character in characters)
 			character.swapper.transform.localPosition = character.swapper.to;
+		characters.ForEach (character => character.isOnScreen = false);
 	}
 
 	void LoadMessageText (int messageID)

@@ -183,8 +183,8 @@ public class LevelPlayer : MonoBehaviour {
     }
         
     void InitializeDelegatesForRopeDeletion(GameObject tail, GameObject tip, GameObject ropeObject) {
-        Balloon tailBalloon = tail.GetComponentInChildren<Balloon>();
-        Balloon tipBalloon = tip.GetComponentInChildren<Balloon>();
+        Balloon tailBalloon = tail.GetComponentInChildren<Balloon>(true);
+        Balloon tipBalloon = tip.GetComponentInChildren<Balloon>(true);
         Interactable tailInteractable = tail.GetComponent<Interactable>();
         Interactable tipInteractable = tip.GetComponent<Interactable>();
         if(tailBalloon != null) {

@@ -215,9 +215,7 @@ public class PresentationLayer : MonoBehaviour
   {
     int gameLevelIndex = levelsPathkeeper.NextLevel();
     LevelData levelData = services.gameLevelsInterface.LevelData(gameLevelIndex);
-    player.LoadLevel(levelData);
-    levelsPathkeeper.MoveToNextLevel();
-    modeSelector.ActivateMode(GameModeSelector.MODE.PLAY);
+    OnUserSelectedGameLevel(levelData.identifier, GameModeSelector.MODE.PLAY, modeSelector.currentTypeOfGame);
   }
 
   private void OnUserRequestedLevelSelection()
@@ -229,8 +227,7 @@ public class PresentationLayer : MonoBehaviour
   {
     int gameLevelIndex = levelsPathkeeper.CurrentLevel();
     LevelData levelData = services.gameLevelsInterface.LevelData(gameLevelIndex);
-    player.LoadLevel(levelData);
-    modeSelector.ActivateMode(GameModeSelector.MODE.PLAY);
+    OnUserSelectedGameLevel(levelData.identifier, GameModeSelector.MODE.PLAY, modeSelector.currentTypeOfGame);
   }
 
   private void GameLevelsUpdated(System.Collections.Generic.List<LevelData> levelsAdded)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Tweens a Vector3 of the transform (local position, local rotation in euler angles or local scale)
-/// from 'from' to 'to' in 'duration' seconds, or back from 'to' to 'from', and runs onTweenEnd when it arrives.
+/// from 'from' to 'to' in 'duration' seconds, or back from 'to' to 'from', and runs onTweenEnd when it arrives or is stopped.
 /// </summary>
 public class TweenVector3 : MonoBehaviour
 {
@@ -30,7 +30,9 @@ public class TweenVector3 : MonoBehaviour
 
     public void Stop()
     {
+        if (!playing) return;
         playing = false;
+        EventDelegate.Execute(onTweenEnd);
     }
 
     void Update()

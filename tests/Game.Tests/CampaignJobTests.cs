@@ -84,6 +84,9 @@ public class CampaignJobTests : TestWorld
     Program.Drag(-6f, 0f, 6f, 0f);
     EngineLoop.Run(1f);
     Assert.Equal("CampaignMap", MapScroller.ActiveMap.name);
+    Program.Drag(0f, 0f, 0f, -2f);
+    Program.Drag(0f, 0f, 0f, -2f);  // a second move while the map slides back: the arrows below still move it
+    EngineLoop.Run(1f);
     foreach (var (arrow, section) in new[] { ("LeftArrow", "OwnCircusesMap"), ("RightArrow", "CampaignMap") })
     {
       Program.Click(arrow);
@@ -94,6 +97,7 @@ public class CampaignJobTests : TestWorld
     }
 
     Program.Tap(-3f, 2f);
+    Assert.False(Program.Click("Circus 1"));
     Assert.Equal(GameModeSelector.MODE.MAP_LEVEL_SELECTION, Mode);
     Program.Tap(-6f, 2f);
     Assert.Equal(GameModeSelector.MODE.PLAY, Mode);
@@ -140,18 +144,25 @@ public class CampaignJobTests : TestWorld
     Assert.Equal(GameModeSelector.MODE.PLAY, Mode);
     Assert.Equal(Buttons[1].levelToLoad, Game.player.levelData.identifier);
     Assert.Equal(2, Game.player.balloonsContainer.childCount);
+    Assert.Single(Game.player.terrainsContainer.GetComponentsInChildren<PolygonCollider2D>(true));
     Assert.False(Game.dialogSystem.isDialogActive);
+    EngineLoop.Run(3f);
     Program.Tap(0f, 0f);
     Assert.True(RunUntil(() => Game.result.gameObject.activeInHierarchy));
+    Assert.True(Game.services.playerData.levelStatistics.Result(Buttons[1].levelToLoad).score >= 3);  // its own time, not the first level's score
     Assert.True(RunUntil(() => GameObject.Find("RestartLevelButton") != null, 0.2f));  // its enabler shows it a frame after the panel
 
     Assert.True(Program.Click("RestartLevelButton"));
     Assert.Equal(GameModeSelector.MODE.PLAY, Mode);
     Assert.Equal(Buttons[1].levelToLoad, Game.player.levelData.identifier);
     Assert.False(Game.player.initialized);
-    Program.Click("MapButton");
+    Program.Tap(0f, 0f);
+    Program.Click("MapButton");  // the level left stops behind the map
+    EngineLoop.Run(3f);
     Assert.Equal(GameModeSelector.MODE.MAP_LEVEL_SELECTION, Mode);
     Assert.Equal(new[] { "completedCircus", "completedCircus" }, new[] { Sprite(Buttons[0]), Sprite(Buttons[1]) });
+    Program.Tap(-3f, 2f);
+    Assert.NotNull(GameObject.Find("TapToPlayLabel"));
   }
 
   [Fact]
@@ -234,26 +245,26 @@ public class CampaignJobTests : TestWorld
     Program.Click("ExitButton");
     Assert.False(MainReferences.PopUpManager.hasPopUpActive);
     Assert.Equal((int)RateUs.RateUsStatus.Inactive, PlayerPrefs.GetInt(PlayerPrefsStrings.RateUs));
+    Program.Click("NextLevelButton");
+    Assert.True(Game.player.kicker.transform.localScale.x > 1f);  // the kicker grows with the level
   }
 
   [Fact]
   public void FirstUseTutorialAndInstructionsShowOnlyOnce()
   {
+    PlayerPrefs.SetInt(PlayerPrefsStrings.TutorialCompleted, 0);  // a player's first start
     StartGame(Level(1, -6f, -1f));
-    FirstUseTutorial tutorial = UnityEngine.Object.FindObjectOfType<FirstUseTutorial>();
-    tutorial.InitTutorialIfNeeded();
     Assert.Equal(LabelLocalizationManager.GetDialogLabel("tutorial_0"), Game.dialogSystem.dialogLabel.text);
     while (Game.dialogSystem.isDialogActive) Program.Tap(0f, 0f);
-    tutorial.InitTutorialIfNeeded();
-    Assert.False(Game.dialogSystem.isDialogActive);
+    Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsStrings.TutorialCompleted));
     Program.Tap(-6f, 2f);
     EngineLoop.Run(1.5f);
     Assert.NotNull(GameObject.Find("TapCannonHint"));
+    Assert.Equal(-6f, GameObject.Find("RINGMASTER").transform.localPosition.x);  // the story's speaker comes on screen after the tutorial's
 
     EngineLoop.Reset();
     Program.Open(SceneBuilder.Circus);
     EngineLoop.Run(3f);
-    UnityEngine.Object.FindObjectOfType<FirstUseTutorial>().InitTutorialIfNeeded();
     Assert.False(Game.dialogSystem.isDialogActive);
     Program.Tap(-6f, 2f);
     EngineLoop.Run(1.5f);

@@ -35,6 +35,7 @@ public class CircusJobTests : TestWorld
     MapScroller.ActiveMap = null;
     Environment.SetEnvironmentVariable("GAME_PLAYER_NAME", player);
     Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dataFolder, player));
+    PlayerPrefs.SetInt(PlayerPrefsStrings.TutorialCompleted, 1);
     EngineLoop.LoadSceneHandler = SceneBuilder.Load;
     SceneBuilder.Load(SceneBuilder.Circus);
     UnityEngine.Object.FindObjectOfType<PresentationLayer>().openOwnCircusOnStart = openOwnCircusOnStart;

@@ -152,6 +152,7 @@ public class ShopJobTests : TestWorld
     Environment.SetEnvironmentVariable("GAME_PLAYER_NAME", name);
     Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dataFolder, name));
     PlayerPrefs.SetInt(PlayerPrefsStrings.SocialLinked, 0);
+    PlayerPrefs.SetInt(PlayerPrefsStrings.TutorialCompleted, 1);
     StartGame();
     for (int i = 0; i < trophies; i++)
       Services.socialWrapper.PostTrophyObtainedInLeaderboard();
@@ -171,6 +172,7 @@ public class ShopJobTests : TestWorld
     EngineLoop.Reset();
     Environment.SetEnvironmentVariable("GAME_PLAYER_NAME", "Bob");
     Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dataFolder, "Bob"));
+    PlayerPrefs.SetInt(PlayerPrefsStrings.TutorialCompleted, 1);
     StartGame();
     string deviceUserId = Services.playerData.userId;
 

@@ -23,6 +23,7 @@ public abstract class TestWorld : IDisposable
     Environment.SetEnvironmentVariable("GAME_EDITOR_MENU", null);
     Environment.SetEnvironmentVariable("GAME_OPEN_OWN_CIRCUS_ON_START", null);
     EngineLoop.Reset();
+    PlayerPrefs.SetInt(PlayerPrefsStrings.TutorialCompleted, 1);  // a player who has seen the first-use tutorial
   }
 
   protected PresentationLayer game;
