@@ -249,7 +249,7 @@ public static class SceneBuilder
     tutorial.tutorialDialog = NewDialog(0, 2);
     for (int i = 0; i < tutorial.tutorialDialog.messages.Count; i++) tutorial.tutorialDialog.messages[i].overriderKeyString = "tutorial_" + i;
     tutorial.tutorialDialog.onDialogEnd.Add(Call(tutorial, "SetTutorialAsCompleted"));
-    toastTween.onTweenEnd.Add(Call(tutorial, "InitTutorialIfNeeded"));  // the map's location toast: the map shows
+    toastTween.onTweenEnd.Add(new EventDelegate(tutorial, "InitTutorialIfNeeded") { oneShot = true });  // the map's first location toast: the map shows
 
     foreach (GameObject root in new[] { cameraObject, mainObject, servicesObject, game }) root.SetActive(true);
   }

@@ -14,6 +14,7 @@ public class EventDelegate
   [SerializeField] MonoBehaviour mTarget;
   [SerializeField] string mMethodName;
   Callback mCallback;
+  public bool oneShot;  // removed from its list once it has run
 
   public EventDelegate(Callback call) { mCallback = call; }
 
@@ -66,6 +67,7 @@ public class EventDelegate
     for (int i = 0; i < list.Count; i++)
     {
       EventDelegate del = list[i];
+      if (del != null && del.oneShot) list.RemoveAt(i--);
       if (del != null) del.Execute();
     }
   }
