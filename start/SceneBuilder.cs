@@ -619,7 +619,8 @@ public static class SceneBuilder
     GameObject mapButton = Widget("MapButton", hud, -5f, 0f);
     GuiButtonModeChanger toMap = Add<GuiButtonModeChanger>(mapButton);
     toMap.desiredModeOnClick = MODE.MAP_LEVEL_SELECTION;
-    toMap.onClick = Calls(Call(presentation, "ReloadPvpLevelsOnlyOnFirstClick"), Call(() => modeSelector.ActivateMode(MODE.MAP_LEVEL_SELECTION)));
+    toMap.onClick = Calls(Call(presentation, "ReloadPvpLevelsOnlyOnFirstClick"), Call(() => editor.gameObject.SetActive(false)),
+                          Call(() => modeSelector.ActivateMode(MODE.MAP_LEVEL_SELECTION)));
     ShownIn(mapButton, MODE.PLAY, MODE.TEST_OWN, MODE.RESULT, MODE.EDIT);
 
     GameObject edit = Widget("EditButton", hud, -3f, 0f);
@@ -679,6 +680,7 @@ public static class SceneBuilder
     CannonForceController force = cannonComponent.forceController = Add<CannonForceController>(handle);
     force.cannonTransform = cannon.transform;
     force.lineRenderer = Add<LineRenderer>(handle);
+    force.currentForce = new Vector2(myCircuses.emptyLevel.cannonData.shotForceData.X, myCircuses.emptyLevel.cannonData.shotForceData.Y);  // a new level loads none
 
     GameObject kicker = editor.kicker = Make("EditorKicker", root, -5f, 0f);
     Art(kicker, 2.5f, 0.4f);
@@ -741,7 +743,7 @@ public static class SceneBuilder
     {
       string name = entries[i].Key;
       bool world = name != "Rope";
-      GameObject b = Widget(name + "Instantiator", tab, 0f, 4f - 0.7f * i);
+      GameObject b = Widget(name + "Instantiator", tab, 0f, 4.5f - 0.6f * i);  // buttons 0.6 high, all on the screen (y -5..5)
       ComponentsInstantiatorButton instantiator = Add<ComponentsInstantiatorButton>(b);
       instantiator.onClick = Calls();
       instantiator.prefabsToBeInstantiated = new List<GameObject>();
@@ -1152,6 +1154,7 @@ public static class SceneBuilder
     Art(body);
     if (!edit) { Decorations<TerrainDecorable>(body, 2); return t; }
     Decorations<TerrainEditorDecorable>(body, 2);
+    Add<EditorComponent>(t).interactableType = INTERACTABLE_TYPE.TERRAIN;  // what the hook reads and sends Destroy to
     t.GetComponent<Ferr2D_Path>().pathVerts = new List<Vector2> { new Vector2(-4f, -1f), new Vector2(4f, -1f), new Vector2(4f, 1f), new Vector2(-4f, 1f) };
     Add<EditorPositionValidatorSolid>(body);
     Add<EditorSnapTo>(body).snappables.Add(INTERACTABLE_TYPE.GLUE);
@@ -1185,8 +1188,9 @@ public static class SceneBuilder
       actuator.light = Art(Make("Light", g));
       actuator.effect = Inactive(Make("Spark", g));
     }
-    else Box(g, 1f, 1f, type == INTERACTABLE_TYPE.WATER || type == INTERACTABLE_TYPE.PUSHER_WIND || type == INTERACTABLE_TYPE.GLUE);
-    Decorations<InteractableDecorable>(g, 3);
+    else Box(g, 1f, 1f, type == INTERACTABLE_TYPE.WATER || type == INTERACTABLE_TYPE.PUSHER_WIND || type == INTERACTABLE_TYPE.GLUE || type == INTERACTABLE_TYPE.RING);
+    InteractableDecorable decorable = Decorations<InteractableDecorable>(g, DecorationCount(type));
+    if (type == INTERACTABLE_TYPE.RING) Add<Ring>(g).selfDecorable = decorable;
     if (type == INTERACTABLE_TYPE.CRATE)
     {
       Add<Conductor>(g).effect = Inactive(Make("Spark", g));
@@ -1206,10 +1210,10 @@ public static class SceneBuilder
   {
     GameObject g = Prefab("Editor" + type, root);
     Art(g);
-    g.tag = type == INTERACTABLE_TYPE.PLUG ? "Conductor" : Interactable.NameFromType(type);
+    g.tag = type == INTERACTABLE_TYPE.PLUG || type == INTERACTABLE_TYPE.CAGE ? "Conductor" : Interactable.NameFromType(type);  // the parts that carry current
     Body(g, RigidbodyType2D.Kinematic, 0f);
     Box(g, 1f, 1f, true);
-    EditorDecorable decorable = (EditorDecorable)Decorations<EditorDecorable>(g, 3);
+    EditorDecorable decorable = (EditorDecorable)Decorations<EditorDecorable>(g, DecorationCount(type));
     EditorComponent component;
     switch (type)
     {
@@ -1247,7 +1251,8 @@ public static class SceneBuilder
         break;
       case INTERACTABLE_TYPE.CAGE:
         EditorPositionValidatorContainer container = Add<EditorPositionValidatorContainer>(g);
-        container.cageContentArea = Box(Make("CageContent", g), 0.8f, 0.8f, true);
+        g.GetComponent<BoxCollider2D>().size = new Vector2(3f, 3f);  // the played cage's size, round a balloon
+        container.cageContentArea = Box(Make("CageContent", g), 2.4f, 2.4f, true);
         Add<EditorDraggableTransform>(Make("CageHandle", g)).moveTransform = g.transform;
         component = Add<EditorComponentCage>(g);
         break;
@@ -1264,6 +1269,9 @@ public static class SceneBuilder
     Anchors(g);
     return g;
   }
+
+  // A ring has two decorations: fire and electricity.
+  static int DecorationCount(INTERACTABLE_TYPE type) { return type == INTERACTABLE_TYPE.RING ? 2 : 3; }
 
   // Where a rope end can be anchored on an editor object.
   static void Anchors(GameObject g)

@@ -71,7 +71,7 @@ public class RopeCreator : MonoBehaviour
         Rigidbody2D target = gameObject.GetComponent<Rigidbody2D>();
         
         if (target == null)
-            target = gameObject.GetComponentInChildren<Rigidbody2D>();
+            target = gameObject.GetComponentInChildren<Rigidbody2D>(true);
 
         return target;
     }

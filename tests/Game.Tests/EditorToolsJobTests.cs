@@ -8,6 +8,8 @@ public class EditorToolsJobTests : TestWorld
 {
   EditorComponentTerrain Terrain { get { return editor.uiTerrainsContainer.GetChild(0).GetComponent<EditorComponentTerrain>(); } }
 
+  Vector3 Anchor(int interactable) { return editor.interactablesContainer.GetChild(interactable).Find("AnchorPoints/Anchor").position; }
+
   static Vector2[] Nodes(EditorComponentTerrain terrain)
   {
     return terrain.transform.Cast<Transform>().Select(n => (Vector2)n.position).ToArray();
@@ -107,12 +109,27 @@ public class EditorToolsJobTests : TestWorld
     Assert.Equal(0, editor.interactablesContainer.childCount);
     Assert.Equal(1, game.services.playerData.inventory.GetAmount(INTERACTABLE_TYPE.GEAR, true));
     Assert.Equal("1", number.text);
+
+    Program.Tap(2f, -2f);                   // a terrain, hooked away with its nodes
+    Program.Click("TerrainRadialButton");
+    Assert.Equal(1, editor.uiTerrainsContainer.childCount);
+    Program.Drag(hook.x, hook.y, 2f, -2f);
+    EngineLoop.Run(1f);
+    Assert.Equal(0, editor.uiTerrainsContainer.childCount + editor.terrainsContainer.childCount);
+    Program.Click("SaveButton");
+    EngineLoop.Run(1f);
+    Assert.Empty(editor.currentLevelData.terrainData);
   }
 
   [Fact]
-  public void GlueFollowsItsCrateTheCannonForceIsDraggedAndARopeIsTiedBetweenTwoCrates()
+  public void OnANewCampaignLevelGlueFollowsItsCrateTheForceIsDraggedAndRopesAndWiresAreTied()
   {
-    OpenNewPlayerLevel();
+    Program.Open(SceneBuilder.Circus);
+    EngineLoop.Run(3f);
+    game = MainReferences.PresentationLayer;
+    editor = game.editor;
+    Program.Click("NewCampaignLevelButton");  // no level data: the cannon keeps a force of its own
+    Assert.All(editor.EditorGUITab.GetComponentsInChildren<ComponentsInstantiatorButton>(), b => Assert.InRange(b.transform.position.y, -4.7f, 4.7f));
     DragIn("CRATE", 2f, 1f);
     DragIn("GLUE", 2f, 3f);
     Program.Drag(2f, 3f, 2f, 1.2f);         // onto the crate: snapped
@@ -126,13 +143,26 @@ public class EditorToolsJobTests : TestWorld
     DragIn("CRATE", -3f, 1f);
     DragIn("Rope", 0f, -3f);
     Program.Drag(-1f, -3f, 2f, glue.position.y - 0.7f);  // tail onto the first crate's anchor
-    Program.Drag(1f, -3f, -3f, 0.5f);       // tip onto the second one's
+    Vector3 anchor = Anchor(2);
+    Program.Drag(1f, -3f, anchor.x, anchor.y);           // tip onto the second one's
+    DragIn("PLUG", anchor.x, anchor.y + 1.3f);           // on top of the second crate
+    DragIn("CAGE", 5f, 2f);
+    DragIn("Rope", 0f, -4.5f);
+    Vector3 plug = Anchor(3), cage = Anchor(4);
+    Program.Drag(-1f, -4.5f, plug.x, plug.y);            // a wire from the plug to the cage
+    Program.Drag(1f, -4.5f, cage.x, cage.y);
     Program.Click("SaveButton");
     EngineLoop.Run(1f);
     LevelData saved = editor.currentLevelData;
     Near(new Vector2(10f, 5f), new Vector2(saved.cannonData.shotForceData.X, saved.cannonData.shotForceData.Y));
-    LinkData link = Assert.Single(saved.linksData);
-    Assert.NotEqual(link.fromIdentifier, link.toIdentifier);
+    Assert.Equal(new[] { "ROPE", "WIRE" }, saved.linksData.Select(l => l.type));
+    Assert.NotEqual(saved.linksData[0].fromIdentifier, saved.linksData[0].toIdentifier);
     Assert.Equal(2, saved.interactablesData.Count(i => i.type == "CRATE"));
+
+    Program.Click("MapButton");             // the editor is left: the level opens from the map to play
+    Program.Tap(-6f, 2f);
+    Assert.Equal(GameModeSelector.MODE.PLAY, game.modeSelector.currentMode);
+    Assert.Equal(saved.identifier, game.player.levelData.identifier);
+    Assert.NotNull(GameObject.Find("TapToPlayLabel"));
   }
 }

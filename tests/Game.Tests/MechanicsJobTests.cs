@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // Job 5: the in-level mechanics, in levels made as LevelData and loaded as a selected level is.
-// No code makes the ball FIRE or ELECTRIC, so the tests set that state once the shot has begun.
+// A ring in the ball's path makes it FIRE (decoration 0) or ELECTRIC (decoration 1).
 public class MechanicsJobTests : TestWorld
 {
   LevelData level = new LevelData();
@@ -31,9 +31,14 @@ public class MechanicsJobTests : TestWorld
                                        toIdentifier = to, toPosition = new PositionData(new Vector3(x2, y2, 0f)) });
   }
 
-  // As PresentationLayer does when a level is selected; then the tap on "tap to play", and the ball's state
-  // once the cannon has been told to shoot.
-  void Play(Ball.BALL_STATE state = Ball.BALL_STATE.NORMAL)
+  void Ring(int decoration)
+  {
+    Add("ring", -4.5f, 0f, "RING");
+    level.interactablesData[level.interactablesData.Count - 1].decorationData.activeDecalIndex = decoration;
+  }
+
+  // As PresentationLayer does when a level is selected; then the tap on "tap to play".
+  void Play()
   {
     Program.Open(SceneBuilder.Circus);
     EngineLoop.Run(3f);
@@ -49,7 +54,6 @@ public class MechanicsJobTests : TestWorld
     Input.Feed(screen, TouchPhase.Ended);
     EngineLoop.Frame();
     Assert.True(player.initialized);
-    player.ball.state = state;
   }
 
   GameObject Loaded(string name)
@@ -68,7 +72,8 @@ public class MechanicsJobTests : TestWorld
     Add("b2", -10f, 2f);
     Add("c2", -10f, -1f, "CRATE", "WOOD");
     Link("ROPE", "b2", -10f, 1.5f, "c2", -10f, -0.5f);
-    Play(Ball.BALL_STATE.FIRE);
+    Ring(0);
+    Play();
 
     Transform links = player.linksContainer;
     Assert.Equal(2, links.childCount);
@@ -81,7 +86,7 @@ public class MechanicsJobTests : TestWorld
     EngineLoop.Frame();
     Assert.Equal(1, links.childCount);
 
-    // The fire ball crosses the first rope on its way: the rope burns, its weight falls.
+    // Through the fire ring, the ball crosses the first rope on its way: the rope burns, its weight falls.
     Transform weight = player.interactablesContainer.GetChild(0);
     Assert.True(weight.position.y > -2f);
     EngineLoop.Run(1f);
@@ -96,7 +101,8 @@ public class MechanicsJobTests : TestWorld
     Add("cage", 2f, 3f, "CAGE");
     Add("caged", 2f, 3f);
     Link("WIRE", "plug", -2.5f, 0f, "cage", 2f, 3f);
-    Play(Ball.BALL_STATE.ELECTRIC);
+    Ring(1);
+    Play();
     Cage cage = player.interactablesContainer.GetChild(1).GetComponent<Cage>();
     Collider2D bars = cage.GetComponent<PolygonCollider2D>();
     Transform balloon = player.balloonsContainer.GetChild(0).GetChild(0);
