@@ -127,10 +127,7 @@ public class EditorToolsJobTests : TestWorld
   [Fact]
   public void OnANewCampaignLevelGlueFollowsItsCrateTheForceIsDraggedAndRopesAndWiresAreTied()
   {
-    Program.Open(SceneBuilder.Circus);
-    EngineLoop.Run(3f);
-    game = MainReferences.PresentationLayer;
-    editor = game.editor;
+    OpenCircus();
     Program.Click("NewCampaignLevelButton");  // no level data: the cannon keeps a force of its own
     Assert.All(editor.EditorGUITab.GetComponentsInChildren<ComponentsInstantiatorButton>(), b => Assert.InRange(b.transform.position.y, -4.7f, 4.7f));
     DragIn("CRATE", 2f, 1f);

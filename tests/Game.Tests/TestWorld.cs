@@ -29,13 +29,19 @@ public abstract class TestWorld : IDisposable
   protected PresentationLayer game;
   protected LevelEditor editor;
 
-  // The circus as the start program opens it, then the editor on a new player level.
-  protected void OpenNewPlayerLevel(LevelEditor.TypeOfGUI menu = LevelEditor.TypeOfGUI.VerticalTab)
+  // The circus as the start program opens it.
+  protected void OpenCircus()
   {
     Program.Open(SceneBuilder.Circus);
     EngineLoop.Run(3f);
     game = MainReferences.PresentationLayer;
     editor = game.editor;
+  }
+
+  // The circus, then the editor on a new player level.
+  protected void OpenNewPlayerLevel(LevelEditor.TypeOfGUI menu = LevelEditor.TypeOfGUI.VerticalTab)
+  {
+    OpenCircus();
     editor.typeOfEditorMenu = menu;
     game.OnUserCreatePlayerLevel();
     EngineLoop.Run(0.5f);
