@@ -14,7 +14,7 @@ public static class Program
   public static void Main(string[] args)
   {
     Open(args.Length > 0 ? args[0] : SceneBuilder.Circus);
-    Console.WriteLine("Ready. Commands: wait SECONDS | tap X Y | hold X Y SECONDS | drag X1 Y1 X2 Y2 | click NAME | show [NAME] | quit");
+    Console.WriteLine("Ready. Commands: wait SECONDS | tap X Y | hold X Y SECONDS | drag X1 Y1 X2 Y2 | key NAME | click NAME | show [NAME] | quit");
     string line;
     while ((line = Console.ReadLine()) != null)
       if (!Execute(line)) break;
@@ -42,6 +42,7 @@ public static class Program
         case "tap": Console.WriteLine(Tap(F(w[1]), F(w[2])) ? "tapped" : "tapped (no camera)"); break;
         case "hold": Hold(F(w[1]), F(w[2]), F(w[3])); Console.WriteLine("held"); break;
         case "drag": Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); Console.WriteLine("dragged"); break;
+        case "key": Input.Press(Key(w[1])); EngineLoop.Frame(); Console.WriteLine("pressed " + w[1]); break;
         case "click": Console.WriteLine(Click(line.Trim().Substring(5).Trim()) ? "clicked" : "no active object named that"); break;
         case "show": Console.Write(Show(w.Length > 1 ? line.Trim().Substring(4).Trim() : null)); break;
         default: Console.WriteLine("unknown command: " + w[0]); break;
@@ -55,6 +56,13 @@ public static class Program
   }
 
   static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+  static KeyCode Key(string s)
+  {
+    KeyCode key;
+    if (Enum.TryParse(s, out key) && Enum.IsDefined(typeof(KeyCode), key)) return key;
+    throw new FormatException();
+  }
 
   static Vector2 ToScreen(float x, float y)
   {

@@ -438,7 +438,6 @@ public static class SceneBuilder
     Circle(ballObject, 0.3f);
     ball.touchDetectorTransform = ballObject.transform;
     ball.cannon = cannon;
-    Add<Conductor>(ballObject).effect = Inactive(Make("Spark", ballObject));
     GameObject popper = Make("BallPoppingFeature", ballObject);
     Add<BallPoppingFeature>(popper);
     Circle(popper, 0.35f, true);

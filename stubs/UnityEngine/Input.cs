@@ -47,6 +47,9 @@ namespace UnityEngine
       mouseHeld = !ended;
     }
 
+    // Host: the key is down for the next frame.
+    public static void Press(KeyCode key) { keys.Add(key); }
+
     // After LateUpdate: down/up flags last one frame; an ended touch is gone; a held one becomes stationary.
     internal static void EndFrame()
     {

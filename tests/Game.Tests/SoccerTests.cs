@@ -46,5 +46,8 @@ public class SoccerTests : TestWorld
     Assert.Equal("yesStar yesStar yesStar", Sprites("Level 2"));
     Assert.Equal("noStar noStar noStar", Sprites("Level 3"));
     Assert.True(Button("Level 4/Stars").activeSelf);
+
+    Assert.False(Program.Execute("key Escape"));  // the phone's back key on the main menu
+    Assert.True(EngineLoop.quitRequested);
   }
 }
