@@ -40,8 +40,8 @@ public static class Program
         case "quit": Console.WriteLine("bye"); return false;
         case "wait": EngineLoop.Run(F(w[1])); Console.WriteLine("waited " + w[1] + " s"); break;
         case "tap": Console.WriteLine(Tap(F(w[1]), F(w[2])) ? "tapped" : "tapped (no camera)"); break;
-        case "hold": Hold(F(w[1]), F(w[2]), F(w[3])); Console.WriteLine("held"); break;
-        case "drag": Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); Console.WriteLine("dragged"); break;
+        case "hold": Console.WriteLine(Hold(F(w[1]), F(w[2]), F(w[3])) ? "held" : "held (no camera)"); break;
+        case "drag": Console.WriteLine(Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])) ? "dragged" : "dragged (no camera)"); break;
         case "key": Input.Press(Key(w[1])); EngineLoop.Frame(); Console.WriteLine("pressed " + w[1]); break;
         case "click": Console.WriteLine(Click(line.Trim().Substring(5).Trim()) ? "clicked" : "no active object named that"); break;
         case "show": Console.Write(Show(w.Length > 1 ? line.Trim().Substring(4).Trim() : null)); break;
@@ -84,9 +84,9 @@ public static class Program
   }
 
   // A finger held still on the point for that long (a long touch), then lifted.
-  public static void Hold(float x, float y, float seconds)
+  public static bool Hold(float x, float y, float seconds)
   {
-    if (Camera.main == null) return;
+    if (Camera.main == null) return false;
     Vector2 p = ToScreen(x, y);
     Input.Feed(p, TouchPhase.Began);
     EngineLoop.Frame();
@@ -94,14 +94,15 @@ public static class Program
     Input.Feed(p, TouchPhase.Ended);
     EngineLoop.Frame();
     EngineLoop.Run(0.1f);
+    return true;
   }
 
   // A touch that moves from the first point to the second in steps, one a frame. A UIDragDropItem under the start
   // point gets NGUI's drag messages, as NGUI's camera would send them; a body tagged "Button" there (the Soccer
   // menu's spring button cap) is pushed along by the finger and let go on release.
-  public static void Drag(float x1, float y1, float x2, float y2)
+  public static bool Drag(float x1, float y1, float x2, float y2)
   {
-    if (Camera.main == null) return;
+    if (Camera.main == null) return false;
     Vector2 from = ToScreen(x1, y1), to = ToScreen(x2, y2), last = from;
     UIDragDropItem item = DragDropItemAt(from);
     Rigidbody2D pushed = ButtonAt(from);
@@ -123,6 +124,7 @@ public static class Program
     if (pushed != null) pushed.isKinematic = false;
     EngineLoop.Frame();
     EngineLoop.Run(0.1f);
+    return true;
   }
 
   static UIDragDropItem DragDropItemAt(Vector2 screen)
@@ -191,7 +193,7 @@ public static class Program
     if (sprite != null && sprite.color != Color.white) text.Append(" color=").Append(sprite.color);
     if (sprite != null && !sprite.enabled) text.Append(" (hidden)");
     float angle = t.rotation.eulerAngles.z;
-    if (Mathf.Abs(angle) > 0.5f) text.Append(string.Format(CultureInfo.InvariantCulture, " rot={0:0}", angle));
+    if (Mathf.Abs(angle) > 0.5f && Mathf.Abs(angle - 360f) > 0.5f) text.Append(string.Format(CultureInfo.InvariantCulture, " rot={0:0}", angle));
     if (t.tag != "Untagged") text.Append(" tag=").Append(t.tag);
     Collider2D collider = t.GetComponent<Collider2D>();
     if (collider != null && collider.isTrigger) text.Append(" trigger");

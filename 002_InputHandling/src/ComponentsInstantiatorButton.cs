@@ -56,6 +56,15 @@ public class ComponentsInstantiatorButton : UIDragDropItem
         inputManager.OnTouchEnd += OnTouchEnd;
     }
 
+    void OnDestroy()
+    {
+        if (inputManager != null)
+        {
+            inputManager.OnTouch -= OnTouch;
+            inputManager.OnTouchEnd -= OnTouchEnd;
+        }
+    }
+
     void Update()
     {
         if (scroll != null && scroll.movement != UIScrollView.Movement.Vertical) 

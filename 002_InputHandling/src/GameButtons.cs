@@ -73,6 +73,7 @@ public class GameButtons : GuiButtons
         {
             inputManager.OnTap -= OnTap;
             inputManager.OnTouchStart -= OnTouchStart;
+            inputManager.OnTapEnded -= OnTapEnded;
         }
     }
 

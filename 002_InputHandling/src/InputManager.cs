@@ -304,7 +304,7 @@ public class InputManager : MonoBehaviour
             }
 
             //EVENT: SECOND FINGER TOUCH
-            if ((Input.GetTouch(secondFingerIndex).phase == TouchPhase.Moved || Input.GetTouch(firstFingerIndex).phase == TouchPhase.Stationary))
+            if ((Input.GetTouch(secondFingerIndex).phase == TouchPhase.Moved || Input.GetTouch(secondFingerIndex).phase == TouchPhase.Stationary))
             {
                 //invoke on second finger touch event
                 if (OnSecondFingerTouch != null)
@@ -314,7 +314,7 @@ public class InputManager : MonoBehaviour
             }
 
             //EVENT: SECOND FINGER TOUCH END
-            if (Input.GetTouch(secondFingerIndex).phase == TouchPhase.Ended || Input.GetTouch(firstFingerIndex).phase == TouchPhase.Canceled)
+            if (Input.GetTouch(secondFingerIndex).phase == TouchPhase.Ended || Input.GetTouch(secondFingerIndex).phase == TouchPhase.Canceled)
             {
                 //invoke on second finger end event
                 if (OnSecondFingerTouchEnd != null)
@@ -452,7 +452,7 @@ public class InputManager : MonoBehaviour
                 }
             }
         }
-        else if (type == ColliderType.Both || type == ColliderType.Collider_3D)
+        if (type == ColliderType.Both || type == ColliderType.Collider_3D)
         {
             //check if overlapping two items or more
             if (raycastHitArray.Length > 1)
@@ -509,6 +509,7 @@ public class InputManager : MonoBehaviour
         //Set a new ray on mouse position
         Ray raycast = Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(worldPosition));
         RaycastHit[] raycastHitArray = Physics.RaycastAll(raycast, 100000f);
+        System.Array.Sort(raycastHitArray, (a, b) => a.distance.CompareTo(b.distance));
 
         //Check for intersections
         foreach (RaycastHit raycastHit in raycastHitArray)

@@ -7,6 +7,12 @@ public class NextDialogCaller : MonoBehaviour
 		MainReferences.InputManager.OnTap += OnTap;
 	}
 
+	void OnDestroy ()
+	{
+		if (MainReferences.InputManager != null)
+			MainReferences.InputManager.OnTap -= OnTap;
+	}
+
 	void OnTap (Vector3 touchPosition)
 	{
 		if(MainReferences.InputManager.IsInteractingWithSelf (touchPosition,transform))

@@ -212,8 +212,9 @@ public class TerrainNodesEditor : MonoBehaviour, InputHandling.ITouch, InputHand
         }
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
-        MainReferences.InputManagerEvolution.UnregisterForTouch(this.transform);
+        if (MainReferences.InputManagerEvolution != null)
+            MainReferences.InputManagerEvolution.UnregisterForTouch(this.transform);
     }
 }

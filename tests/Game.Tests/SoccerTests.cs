@@ -27,6 +27,9 @@ public class SoccerTests : TestWorld
     Assert.NotNull(Find("LevelsController/2"));
     Assert.Null(Find("LevelsController/1"));
 
+    InputManager input = Object.FindObjectOfType<InputManager>();
+    Assert.True(input.IsTouchOverlappingOnlyWithSelf(Vector3.zero, Find("Tap To Play").transform, ColliderType.Both));  // a 3D collider alone
+
     Program.Click("Tap To Play");
     EngineLoop.Run(4f);
     Assert.Equal(0, Find("LevelsController/2/Targets").transform.childCount);

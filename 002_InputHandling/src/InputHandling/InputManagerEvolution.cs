@@ -318,7 +318,7 @@ namespace InputHandling
 					// Keep track of this touch to detect a double click afterwards
 
 					doubleTouchesHistory.Add(endingTouch);
-					longTouchesNotified.Clear();
+					longTouchesNotified.Remove(endingTouch);
 				}
 			}
 
@@ -460,7 +460,7 @@ namespace InputHandling
 					// Cross reference existing touches with the new finger
 					Touch doubleTouch = doubleTouchesHistory.FirstOrDefault(t =>
 						Time.time - t.timestamp <= doubleTouchCatchTime &&
-						t.finger == finger);
+						t.finger == Input.GetTouch(finger).fingerId);
 					if (doubleTouch != null)
 						doubleTouches.Add(doubleTouch);
 					doubleTouchesHistory.Remove(doubleTouch);
@@ -481,7 +481,7 @@ namespace InputHandling
 
 				if (Input.GetTouch(finger).phase == TouchPhase.Began)
 				{
-					Touch newTouch = new Touch(finger, inputWorldPosition, Time.time);
+					Touch newTouch = new Touch(Input.GetTouch(finger).fingerId, inputWorldPosition, Time.time);
 					newTouches.Add(newTouch);
 					activeTouches.Add(newTouch);
 				}
@@ -499,7 +499,7 @@ namespace InputHandling
 
 				if (Input.GetTouch(finger).phase == TouchPhase.Moved)
 				{
-					Touch movedTouch = activeTouches.First(at => at.finger == finger);
+					Touch movedTouch = activeTouches.First(at => at.finger == Input.GetTouch(finger).fingerId);
 					{
 						movedTouch.previousPosition = movedTouch.currentPosition;
 						movedTouch.currentPosition = inputWorldPosition;
@@ -519,7 +519,7 @@ namespace InputHandling
 			{
 				if (Input.GetTouch(finger).phase == TouchPhase.Stationary)
 				{
-					Touch longTouch = activeTouches.First(at => at.finger == finger);
+					Touch longTouch = activeTouches.First(at => at.finger == Input.GetTouch(finger).fingerId);
 					longTouches.Add(longTouch);
 				}
 			}
@@ -535,7 +535,7 @@ namespace InputHandling
 				if (Input.GetTouch(finger).phase == TouchPhase.Ended || Input.GetTouch(finger).phase == TouchPhase.Canceled)
 				{
 					Vector3 inputWorldPosition = Camera.main.ScreenToWorldPoint(Input.GetTouch(finger).position);
-					Touch endingTouch = activeTouches.First(at => at.finger == finger);
+					Touch endingTouch = activeTouches.First(at => at.finger == Input.GetTouch(finger).fingerId);
 
 					endingTouch.currentPosition = inputWorldPosition;
 					endingTouches.Add(endingTouch);
@@ -543,7 +543,7 @@ namespace InputHandling
 
 					// Keep track of this touch to detect a double click afterwards
 					doubleTouchesHistory.Add(endingTouch);
-					longTouchesNotified.Clear();
+					longTouchesNotified.Remove(endingTouch);
 				}
 			}
 
