@@ -39,11 +39,9 @@ public class EditorDraggableRigidbody : EditorDraggable
 
     private void DisableCollidersTrigger()
     {
-        colliderMap.Clear();
-
         foreach (Collider2D collider2D in gameObject.GetComponents<Collider2D>())
         {
-            if (collider2D.isTrigger)
+            if (!colliderMap.ContainsKey(collider2D))
             {
                 colliderMap.Add(collider2D, collider2D.isTrigger);
             }
@@ -86,6 +84,8 @@ public class EditorDraggableRigidbody : EditorDraggable
                 collider2D.isTrigger = false;
             }
         }
+
+        colliderMap.Clear();
     }
 
 }

@@ -39,7 +39,7 @@ public class EditorModeController : MonoBehaviour
 	[Header("Global references")]
 	public InputManager inputManager;
 	
-	private Vector3 initialDeltaPosition;
+	private Dictionary<Transform, Vector3> initialDeltaPosition = new Dictionary<Transform, Vector3>();
 	private bool isTouching = false;
 	private float staticZ;
 	private int framesCounter;
@@ -75,13 +75,14 @@ public class EditorModeController : MonoBehaviour
 			if(IsInteractingWithSelf(touchPosition) && MainReferences.GameModeSelector.currentMode == GameModeSelector.MODE.EDIT && isTouching == false)
 			{
 				isTouching = true;
-				initialDeltaPosition = mTransform.position - touchPosition;
+				foreach (var t in movementTransform)
+					initialDeltaPosition[t] = t.position - touchPosition;
 			}
 			
 			if(MainReferences.GameModeSelector.currentMode == GameModeSelector.MODE.EDIT && isTouching)
 			{
 				staticZ = mTransform.position.z;
-				mTransform.position = new Vector3(touchPosition.x, touchPosition.y, staticZ) + initialDeltaPosition;
+				mTransform.position = new Vector3(touchPosition.x, touchPosition.y, staticZ) + initialDeltaPosition[mTransform];
 				mTransform.position = new Vector3(mTransform.position.x, mTransform.position.y, staticZ);	
 			}
 		}

@@ -25,7 +25,7 @@ public class EditorPositionValidatorContainer : EditorPositionValidator
             }
 
             if (validator is EditorPositionValidatorOverlap)
-                valid = true;
+                continue; // a glue or plug lying on it leaves the result as it is
         }
 
         return valid;

@@ -20,7 +20,7 @@ public class EditorPositionValidatorSolid : EditorPositionValidator
             }
 
             if (validator is EditorPositionValidatorOverlap)
-                valid = true;
+                continue; // a glue or plug lying on it leaves the result as it is
         }
 
         return valid;

@@ -168,7 +168,8 @@ public class EditorRotationComponent : MonoBehaviour
         inputManager.ForceDraggingObject(gizmoInputObject.interactiveArea.gameObject);
         initialTouchPositionFinger1 = new Vector2(touchPositionFinger1.x, touchPositionFinger1.y);
         initialTouchPositionFinger2 = new Vector2(touchPositionFinger2.x, touchPositionFinger2.y);
-        initialAngle = GetAngle(initialTouchPositionFinger1, initialTouchPositionFinger2, false);
+        initialAngle = GetAngle(initialTouchPositionFinger1, initialTouchPositionFinger2, true);
+        initialRotation = RotationTargetTransform.rotation;
     }
 
     protected Vector2 initialTouchPositionFinger1;
@@ -192,7 +193,7 @@ public class EditorRotationComponent : MonoBehaviour
         var targetRotationFrame = new Vector3(0, 0, deltaAngle);
         RotationTargetTransform.rotation = Quaternion.EulerAngles(Vector3.zero); //Need to restart the rotation
         RotationTargetTransform.Rotate(targetRotationFrame);
-        RotationTargetTransform.rotation = Quaternion.Inverse(RotationTargetTransform.rotation);
+        RotationTargetTransform.rotation = initialRotation * Quaternion.Inverse(RotationTargetTransform.rotation);
         
     }
     /// <summary>

@@ -133,8 +133,8 @@ public class Ferr2D_TerrainEditor : MonoBehaviour {
     if (isValid) {
       storedNodesPosition = polyPoints;
     } else {
-      for (int i = 0; i < transform.childCount; i++) {
-        Transform child = transform.GetChild(i);
+      for (int i = 0; i < nodeContainer.childCount; i++) {
+        Transform child = nodeContainer.GetChild(i);
         if (child.name.Contains("Node")) {
           string end = child.name.Replace("Node ", string.Empty);
           int index = int.Parse(end);
@@ -146,7 +146,7 @@ public class Ferr2D_TerrainEditor : MonoBehaviour {
 
   List<Vector3> FillPositionsListWithNodes() {
     List<Vector3> list = new List<Vector3>();
-    foreach (Transform child in transform) {
+    foreach (Transform child in nodeContainer) {
       if (child.name.Contains("Node")) {
         list.Add(child.transform.position);
       }

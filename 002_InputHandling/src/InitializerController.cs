@@ -9,6 +9,7 @@ public class InitializerController : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
+        initialBodyType = targetRigidbody2D.bodyType;
         targetRigidbody2D.bodyType = RigidbodyType2D.Kinematic;
         targetRigidbody2D.gravityScale = 0;
     }

@@ -106,5 +106,13 @@ public class EditorJobTests : TestWorld
     Assert.Empty(saved.linksData);
     Assert.Equal(1, editor.interactablesContainer.childCount);
     Assert.Equal(0, editor.uiRopesContainer.childCount);
+
+    DragIn("GLUE", -2f, 1.8f);                      // glue on the crate's top
+    DragIn("CRATE", -2f, -3f);
+    Program.Drag(-2f, -3f, -2f, 0.9f);              // up onto the crate, then its glue too
+    Assert.NotNull(At(editor.interactablesContainer, -2f, -3f));
+    DragIn("CAGE", 1f, -2f);
+    Program.Drag(1f, -2f, -1f, 0f);                 // a cage over part of that crate, then its glue
+    Assert.NotNull(At(editor.interactablesContainer, 1f, -2f));
   }
 }
