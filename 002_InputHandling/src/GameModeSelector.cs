@@ -113,6 +113,7 @@ public class GameModeSelector : MonoBehaviour
 	{
 		ShowInsideOfCircus();
 		yield return new WaitForSeconds(1f);
+		if (currentMode != GameModeSelector.MODE.RESULT) yield break;
 		player.gameObject.SetActive(false);
 		selection.gameObject.SetActive(false);
 		editor.gameObject.SetActive(false);

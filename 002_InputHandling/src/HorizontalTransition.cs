@@ -69,7 +69,7 @@ public class HorizontalTransition : MonoBehaviour
 
     public void SetFixedY()
     {
-        initialLocalPosition = this.transform.position;
+        initialLocalPosition = this.transform.position - new Vector3(map.position.x, Camera.main.transform.position.y, 0);
 
         fixY = true;
     }
@@ -78,7 +78,7 @@ public class HorizontalTransition : MonoBehaviour
     {        
         previousActiveMap = MapScroller.ActiveMap;
 
-		initialLocalPosition = this.transform.position;
+		initialLocalPosition = this.transform.position - new Vector3(map.position.x, Camera.main.transform.position.y, 0);
 
         fixY = true;
     }

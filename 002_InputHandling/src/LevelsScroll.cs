@@ -79,7 +79,7 @@ public class LevelsScroll : MonoBehaviour {
 		}
 
 		//Show right arrow if more than the current 10 levels of max level
-		if(LevelsController.MaxLevels > lowestVisibleLevel + 10){
+		if(LevelsController.MaxLevels >= lowestVisibleLevel + 10){
 			rightArrow.SetActive(true);
 		}
 		else{

@@ -282,7 +282,7 @@ public class MapScroller : MonoBehaviour
     Vector3 GetActiveRenderersBoundsSize(out int numberOfTiles)
     {
         Vector3 sumOfBothSides = Vector3.zero;
-        maxVerticalPosition = 0;
+        maxVerticalPosition = -99999f;
         minVerticalPosition = 99999f;
         numberOfTiles = 0;
         float maxWith = 0;
@@ -501,7 +501,7 @@ public class MapScroller : MonoBehaviour
             Vector3 difference = touchPosition - this.touchPosition;
             float speed = Vector3.Distance(initialTouchPosition, this.touchPosition) / (Time.time - initialTouchPositionTime);
             inertiaMagnitude = inertiaIntensifier * (difference.y) * speed;
-            inertiaMagnitude = Mathf.Abs(inertiaMagnitude) > 100 ? 100 * Utilities.GetSign(inertiaIntensifier) : inertiaMagnitude;
+            inertiaMagnitude = Mathf.Abs(inertiaMagnitude) > 100 ? 100 * Utilities.GetSign(inertiaMagnitude) : inertiaMagnitude;
             duration = Utilities.ConvertRange(0, 100, 1, 2, Mathf.Abs(inertiaMagnitude));
         }
 

@@ -23,7 +23,7 @@ public class OnGameButton : MonoBehaviour
         {
             Disable();
         }
-        else if (activeDuring == MainReferences.GameModeSelector.currentMode)
+        else if (activeDuring == MainReferences.GameModeSelector.currentMode && activeDuring != GameModeSelector.MODE.NONE)
         {
             Enable();
         }

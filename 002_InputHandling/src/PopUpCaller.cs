@@ -43,7 +43,7 @@ public class PopUpCaller : MonoBehaviour {
 	}
 
 	public void Initialize() {
-		if (!MainReferences.PopUpManager.hasPopUpActive) {
+		if (!MainReferences.PopUpManager.hasPopUpActive && !MainReferences.PresentationLayer.dialogSystem.isDialogActive) {
 			foreach (GameObject g in togglers) {
 				g.SetActive(false);
 			}
@@ -79,6 +79,10 @@ public class PopUpCaller : MonoBehaviour {
 
 	IEnumerator TerminateWithDelay(string label, float delay, bool asAccept) {
 		yield return new WaitForSeconds(delay);
+		foreach (GameObject g in togglers) {
+			g.SetActive(true);
+		}
+
 		MainReferences.PopUpManager.Terminate(asAccept);
 	}
 }

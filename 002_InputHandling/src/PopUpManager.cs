@@ -83,6 +83,8 @@ public class PopUpManager : MonoBehaviour
 
         this.sharedElementsObject.SetActive(true);
 
+        onTweenEndActionsAccept = new List<EventDelegate>(onTweenEndActionsAccept);
+        onTweenEndActionsCancel = new List<EventDelegate>(onTweenEndActionsCancel);
         onTweenEndActionsAccept.AddRange(onTweenEndActions);
         onTweenEndActionsCancel.AddRange(onTweenEndActions);
 

@@ -27,6 +27,7 @@ public class ToastManager : MonoBehaviour
         this.duration = duration;
         this.initialDelay = initialDelay;
 
+        StopCoroutine("ShowToastNow");
         StartCoroutine("ShowToastNow");
     }
 
@@ -36,6 +37,7 @@ public class ToastManager : MonoBehaviour
         this.duration = duration;
         this.initialDelay = 0;
 
+        StopCoroutine("ShowToastNow");
         StartCoroutine("ShowToastNow");
     }
 

@@ -80,6 +80,8 @@ public class CampaignJobTests : TestWorld
     Program.Drag(6f, 0f, -6f, 0f);
     EngineLoop.Run(1f);
     Assert.Equal("PvpMap", MapScroller.ActiveMap.name);
+    Transform campaign = GameObject.Find("CampaignMap").transform;
+    Assert.InRange(GameObject.Find("CampaignMapTransitionDetectors/Left").transform.position.x - campaign.position.x, -3f, 3f);  // its detectors go along (a frame's step behind at most)
     Assert.Equal(LabelLocalizationManager.GetLabel("map_pvp"), Game.toast.label.text);
     Program.Drag(-6f, 0f, 6f, 0f);
     EngineLoop.Run(1f);
@@ -87,6 +89,14 @@ public class CampaignJobTests : TestWorld
     Program.Drag(0f, 0f, 0f, -2f);
     Program.Drag(0f, 0f, 0f, -2f);  // a second move while the map slides back: the arrows below still move it
     EngineLoop.Run(1f);
+    float y = campaign.position.y;
+    foreach (var (phase, fingerY) in new[] { (TouchPhase.Began, 1f), (TouchPhase.Moved, 0.5f), (TouchPhase.Moved, 0f), (TouchPhase.Ended, -1f) })
+    {
+      Input.Feed(Camera.main.WorldToScreenPoint(new Vector3(0f, fingerY, 0f)), phase);  // a fast swipe down, the finger lifted past its last move
+      EngineLoop.Frame();
+    }
+    EngineLoop.Run(2.5f);
+    Assert.True(campaign.position.y <= y, "flung up to " + campaign.position.y);
     foreach (var (arrow, section) in new[] { ("LeftArrow", "OwnCircusesMap"), ("RightArrow", "CampaignMap") })
     {
       Program.Click(arrow);
@@ -237,6 +247,10 @@ public class CampaignJobTests : TestWorld
     PlayerPrefs.SetInt(PlayerPrefsStrings.TutorialCompleted, 0);  // a player's first start
     StartGame(Level(1, -6f, -1f));
     Assert.Equal(LabelLocalizationManager.GetDialogLabel("tutorial_0"), Game.dialogSystem.dialogLabel.text);
+    Program.Click("LeaderboardButton");  // no pop-up while the dialog talks, so nothing of it is loaded
+    EngineLoop.Run(1f);
+    Assert.False(MainReferences.PopUpManager.hasPopUpActive);
+    Assert.Equal("", Game.services.socialWrapper.leaderboardDisplayer.selfNameTrophy.text);
     while (Game.dialogSystem.isDialogActive) Program.Tap(0f, 0f);
     Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsStrings.TutorialCompleted));
     Program.Tap(-6f, 2f);
