@@ -80,10 +80,12 @@ public class GameSparkAuthentication
 
     public void AuthorizePlayer(string username, string password)
     {
+        playerData = new PlayerData(username, password, string.Empty);
         new AuthenticationRequest().SetUserName(username).SetPassword(password).Send((response) => {
             if(!response.HasErrors)
             {
                 C91Debug.Log(response.DisplayName + " authenticated...");
+                playerData.displayName = response.DisplayName;
                 NotifyPlayerAuthenticateSuccessfully();
             }
             else

@@ -138,6 +138,7 @@ public class InformationData {
         this.name                   = source.name;
         this.chapter                = source.chapter;
         this.number                 = source.number;
+        this.accessPrice            = source.accessPrice;
         this.scoreData              = new ScoreData(source.scoreData);
         this.creationDate           = source.creationDate;
         this.modificationDate       = source.modificationDate;
@@ -220,7 +221,7 @@ public class VisibilityData {
             if(this.lastPromotionString == string.Empty || this.lastPromotionString == null) {
                 return false;
             }
-            TimeSpan timeElapsed = DateTime.UtcNow - DateTime.Parse(this.lastPromotionString);
+            TimeSpan timeElapsed = DateTime.UtcNow - DateTime.Parse(this.lastPromotionString, System.Globalization.CultureInfo.InvariantCulture);
             if(timeElapsed.TotalHours < this.promotionDurationInHours) {
                 return true;
             } else {

@@ -33,18 +33,24 @@ public class LevelDownloader {
         isDownloading = true;
 
         new LogEventRequest().SetEventKey(levelPoolKey + "_LEVEL_DOWNLOAD").SetEventAttribute("ID", identifier).Send((response) => {
-            if (!response.HasErrors)
+            try
             {
-                string JSONLevel = response.ScriptData.GetString("Level");
-                LevelData levelData = ParseJSONToLevelData(JSONLevel);
-                NotifyDownloadedLevelData(levelData);
+                if (!response.HasErrors)
+                {
+                    string JSONLevel = response.ScriptData.GetString("Level");
+                    LevelData levelData = ParseJSONToLevelData(JSONLevel);
+                    NotifyDownloadedLevelData(levelData);
+                }
+                else
+                {
+                    Debug.Log("Error dowbloading level with identifier "+identifier);
+                }
             }
-            else
+            finally
             {
-                Debug.Log("Error dowbloading level with identifier "+identifier);
+                isDownloading = false;
+                StartNextPendingDownload();
             }
-            isDownloading = false;
-            StartNextPendingDownload();
         });
     }
 

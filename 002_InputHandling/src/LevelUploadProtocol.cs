@@ -64,7 +64,7 @@ public class LevelUploadProtocol {
     private void NotifyLevelUploadedSuccesfully(LevelData levelData)
     {
         if (OnLevelUploadedSuccesfully != null)
-            OnLevelUploadedSuccesfully(uploadingLevel);
+            OnLevelUploadedSuccesfully(levelData);
     }
 
 

@@ -28,7 +28,8 @@ public class LevelUploader {
 		else
 		{
 			pendingUploadingURLs[url]=levelData;
-			uploadURLQueue.Add(url);
+			if(!uploadURLQueue.Contains(url))
+				uploadURLQueue.Add(url);
 		}
 	}
 	

@@ -49,7 +49,7 @@ public class LevelsArchive
 		if (File.Exists (FilePathForIdentifier (fileIdentifier))) {
 			BinaryFormatter bf = new BinaryFormatter ();
 			bf.Binder = new NoTypesBinder ();
-			FileStream file = File.Open (FilePathForIdentifier (fileIdentifier), FileMode.Open);
+			using FileStream file = File.Open (FilePathForIdentifier (fileIdentifier), FileMode.Open);
 
 			string encryptedJson = (string)bf.Deserialize (file);
 			string json = EncodingSYDANO.Decrypt (encryptedJson, PlayerPrefsStrings.CriptoKey);

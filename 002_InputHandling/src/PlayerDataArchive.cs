@@ -33,7 +33,7 @@ public class PlayerDataArchive {
 		if (File.Exists(FilePath())) {
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new StringOnlyBinder();
-			FileStream file = File.Open(FilePath(), FileMode.Open);
+			using FileStream file = File.Open(FilePath(), FileMode.Open);
 			
 			string serializedEncryptedPD = (string)bf.Deserialize(file);
 

@@ -27,6 +27,7 @@ public class PlayerDataInterface {
 
 	public void SavePlayerDataLocally(PlayerData playerData) {
 		playerDataArchive.Save(playerData);
+		NotifyPlayerDataSaved(playerData);
 	}
 
 	void NotifyPlayerDataSaved(PlayerData playerData) {

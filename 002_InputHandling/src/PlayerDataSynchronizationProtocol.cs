@@ -28,13 +28,16 @@ public class PlayerDataSynchronizationProtocol {
 				playerData.lastCollections=lastCollections;
 
 			var levelStats=response.ScriptData.GetString("levelResults");
-			playerData.levelStatistics=JsonUtility.FromJson<LevelStatistics>(levelStats);
+			if(levelStats!=null)
+				playerData.levelStatistics=JsonUtility.FromJson<LevelStatistics>(levelStats);
 
 			var progression=response.ScriptData.GetString("progression");
-			playerData.progression=JsonUtility.FromJson<Progression>(progression);
+			if(progression!=null)
+				playerData.progression=JsonUtility.FromJson<Progression>(progression);
 			
 			var inventory=response.ScriptData.GetString("inventory");
-			playerData.inventory=JsonUtility.FromJson<InteractableInventory>(inventory);
+			if(inventory!=null)
+				playerData.inventory=JsonUtility.FromJson<InteractableInventory>(inventory);
 
 			var craftingInformation=response.ScriptData.GetString("craftingInformation");
 			if(craftingInformation!=null)

@@ -59,7 +59,7 @@ public class PromoteCircusButton : GuiButtons
             //decrease currency
             presentation.services.wallet.DecreaseBy(currencyThatWillPayPromotion, Code91Parameters.BOOSTING_VISIBILITY_PRICE);
             //set data in the level-data, and save+upload
-            VisibilityData visibilityData = new VisibilityData(DateTime.UtcNow.ToString(), Code91Parameters.LEVEL_PROMOTION_DURATION_IN_HOURS);
+            VisibilityData visibilityData = new VisibilityData(DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture), Code91Parameters.LEVEL_PROMOTION_DURATION_IN_HOURS);
             presentation.player.levelData.informationData.levelVisibilityData = visibilityData;
             presentation.player.levelData.informationData.modificationDate = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
             presentation.editor.SaveAndUploadLevelWithData(presentation.player.levelData);

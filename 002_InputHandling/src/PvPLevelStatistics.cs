@@ -7,7 +7,7 @@ public class PvPLevelStatistics {
     public LevelStatisticsContainer container;
 
     public PvPLevelStatistics(PvPLevelStatistics source) {
-        this.container = source.container;
+        this.container = new LevelStatisticsContainer(source.container);
     }
 
 	public PvPLevelStatistics(string creatorId, string visitorId, string levelIdentifier, int paidPrice,

@@ -29,6 +29,11 @@ public class RemoteLevelArchiveInterface : MonoBehaviour {
 	void RequestDownloadableLink()
 	{
 		new GetDownloadableRequest().SetShortCode("FO_C_LV0000000000").Send((response) => {
+			if (response.HasErrors)
+			{
+				Debug.Log("Error requesting downloadable link " + response.JSONString);
+				return;
+			}
 			DateTime? lastModified = response.LastModified;
 			GSData scriptData = response.ScriptData;
 			string downloadableShortCode = response.ShortCode;

@@ -105,6 +105,11 @@ public class RemoteLevelInterface
 	public void RequestUploadableLevelInfo()
 	{
 		new GetUploadUrlRequest().Send((response) => {
+			if(response.HasErrors)
+			{
+				C91Debug.Log("Error requesting upload url..."+response.JSONString);
+				return;
+			}
 			GSData data = response.ScriptData;
 			string uploadURL = response.Url;
 			

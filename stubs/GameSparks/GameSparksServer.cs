@@ -296,7 +296,8 @@ namespace GameSparks.Core
     {
       GSData visibility = Information(level)?.GetGSData("levelVisibilityData");
       DateTime since;
-      return visibility != null && DateTime.TryParse(visibility.GetString("lastPromotionString"), out since)
+      return visibility != null && DateTime.TryParse(visibility.GetString("lastPromotionString"), System.Globalization.CultureInfo.InvariantCulture,
+                                                    System.Globalization.DateTimeStyles.None, out since)
         && DateTime.UtcNow - since < TimeSpan.FromHours(visibility.GetLong("promotionDurationInHours") ?? 0);
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -154,6 +155,16 @@ public class CircusJobTests : TestWorld
     Assert.True(visibility.isLevelBeingPromoted);
     Assert.Contains("lastPromotionString\\u0022:\\u0022" + visibility.lastPromotionString, Server);
     Assert.Null(GameObject.Find("PromoteButton"));
+
+    CultureInfo culture = CultureInfo.CurrentCulture;
+    CultureInfo.CurrentCulture = new CultureInfo("th-TH");  // the same player, his phone now set to Thai (another calendar)
+    try
+    {
+      Start("Alice");
+      ToMap("LeftArrow");
+      Assert.True(Own[0].GetComponent<OwnCircusController>().isLevelPromoted);
+    }
+    finally { CultureInfo.CurrentCulture = culture; }
   }
 
   [Fact]
