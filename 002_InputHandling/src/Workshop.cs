@@ -37,7 +37,7 @@ public class Workshop : MonoBehaviour {
 		foreach (CraftingPerSlotInformation slot in lastCraftingInformation.craftingMoments) {
 			ItemCraftingCard iwc = cards.First(g => g.id == slot.id);
 
-			iwc.Init(this, DateTime.Parse(slot.startingTime));
+			iwc.Init(this, DateTime.Parse(slot.startingTime, System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 
@@ -48,7 +48,7 @@ public class Workshop : MonoBehaviour {
 	public void NotifyOnCraftingStarted(string id, DateTime startingTime) {
 		foreach (CraftingPerSlotInformation info in lastCraftingInformation.craftingMoments) {
 			if (info.id == id) {
-				info.startingTime = startingTime.ToString();
+				info.startingTime = startingTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 		if (OnCraftingInfoChanged != null) {
@@ -61,7 +61,7 @@ public class Workshop : MonoBehaviour {
 		foreach (ItemCraftingCard card in cards) {
 			CraftingPerSlotInformation slotInformation = new CraftingPerSlotInformation();
 			slotInformation.id = card.id;
-			slotInformation.startingTime = Convert.ToString(card.startingTime);
+			slotInformation.startingTime = Convert.ToString(card.startingTime, System.Globalization.CultureInfo.InvariantCulture);
 			newInformation.craftingMoments.Add(slotInformation);
 		}
 		return JsonUtility.ToJson(newInformation);
@@ -74,7 +74,7 @@ public class Workshop : MonoBehaviour {
 
 		foreach (CraftingPerSlotInformation slot in lastCraftingInformation.craftingMoments) {
 			if (slot.id == id) {
-				return DateTime.Parse(slot.startingTime);
+				return DateTime.Parse(slot.startingTime, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 		return begginingOfTimes;

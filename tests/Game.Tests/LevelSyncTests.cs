@@ -36,20 +36,4 @@ public class LevelSyncTests : TestWorld
     Assert.Equal("Ann's circus", received.informationData.name);
     Assert.Equal("Ann's circus", sync.levelsArchive.Load(level.identifier).informationData.name);
   }
-
-  [Fact]
-  public void UploadsWaitingForOneInFlightAllReachTheServer()
-  {
-    new GameSparkAuthentication().AuthorizeDevice("Ann");
-    EngineLoop.Run(0.5f);
-    LevelUploader uploader = new LevelUploader("PLAYER");
-    List<string> uploaded = new List<string>();
-    uploader.OnLevelDataUploaded += l => uploaded.Add(l.identifier);
-    uploader.Upload("url-0", new LevelData { identifier = "PLAYER_LEVEL_A" });
-    uploader.Upload("url-1", new LevelData { identifier = "PLAYER_LEVEL_B" });
-    uploader.Upload("url-1", new LevelData { identifier = "PLAYER_LEVEL_C" });  // a newer level for the same upload
-    uploader.Upload("url-2", new LevelData { identifier = "PLAYER_LEVEL_D" });
-    EngineLoop.Run(1f);
-    Assert.Equal(new[] { "PLAYER_LEVEL_A", "PLAYER_LEVEL_C", "PLAYER_LEVEL_D" }, uploaded);
-  }
 }

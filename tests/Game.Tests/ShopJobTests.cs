@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -98,9 +99,15 @@ public class ShopJobTests : TestWorld
     Assert.Equal("0", Text("BlueprintsLabel"));
     Assert.StartsWith("03:59:", Text("CraftingCard0", "CraftingTime"));
 
-    Restart();
-    Assert.True(Shown("SpeedUpButton0"));
-    Assert.StartsWith("03:59:", Text("CraftingCard0", "CraftingTime"));
+    CultureInfo culture = CultureInfo.CurrentCulture;
+    CultureInfo.CurrentCulture = new CultureInfo("th-TH");  // the phone's language changed meanwhile (another calendar)
+    try
+    {
+      Restart();
+      Assert.True(Shown("SpeedUpButton0"));
+      Assert.StartsWith("03:59:", Text("CraftingCard0", "CraftingTime"));
+    }
+    finally { CultureInfo.CurrentCulture = culture; }
 
     Services.playerData.tickets = Workshop.SpeedingUpPrice - 1;
     Program.Click("SpeedUpButton0");

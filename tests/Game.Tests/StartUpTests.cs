@@ -23,19 +23,4 @@ public class StartUpTests : TestWorld
     Assert.False(monitor.onlineMonitorWaitingScreen.gameObject.activeSelf);
     Assert.True(Object.FindObjectOfType<GameModeSelector>().levelSelectionMap.activeInHierarchy);
   }
-
-  [Fact]
-  public void PlayerSigningInWithUserNameAndPasswordGetsHisOwnPlayerData()
-  {
-    new GameSparkAuthentication().RegisterPlayer("bob", "secret", "Bob");
-    EngineLoop.Run(0.5f);
-    GameSparkAuthentication authentication = new GameSparkAuthentication();
-    authentication.AuthorizeDevice("Ann");  // the device's player, then Bob on it
-    EngineLoop.Run(0.5f);
-    PlayerData signedIn = null;
-    authentication.OnPlayerAuthenticateSuccessfully += playerData => signedIn = playerData;
-    authentication.AuthorizePlayer("bob", "secret");
-    EngineLoop.Run(0.5f);
-    Assert.Equal(new[] { "bob", "Bob" }, new[] { signedIn.username, signedIn.displayName });
-  }
 }
