@@ -102,6 +102,7 @@ public class InteractablesInventoryVerifier : MonoBehaviour {
             MainReferences.PresentationLayer.services.playerData.inventory.SetTmpDelta(type, amountInSession);
 
             number.text = MainReferences.PresentationLayer.services.playerData.inventory.GetAmount( type, true ).ToString();
+            UpdateState();
         }
     }
 
@@ -119,6 +120,7 @@ public class InteractablesInventoryVerifier : MonoBehaviour {
             MainReferences.PresentationLayer.services.playerData.inventory.SetTmpDelta(type, amountInSession);
 
             number.text = MainReferences.PresentationLayer.services.playerData.inventory.GetAmount( type, true ).ToString();
+            UpdateState();
         }
     }
 

@@ -414,6 +414,7 @@ public class LevelEditor : MonoBehaviour
 			currentLevelData = new LevelData ();
 			currentLevelData.informationData.creationDate = System.DateTime.Now.ToString ();
 			currentLevelData.identifier = "FO_LV_NEW_LEVEL";
+			prevIdentifier = currentLevelData.identifier;
 
 			C91Debug.Log ("Created new level data ");
 		}

@@ -39,6 +39,9 @@ public class Plug : Conductor {
         }
 
         this.plugged = plugged;
+
+        if (OnPlugged != null)
+            OnPlugged(plugged);
     }
 
     public override void OnTriggerExit2D(Collider2D collider)
@@ -56,6 +59,9 @@ public class Plug : Conductor {
         if (plugged != null && plugged.GetHashCode() == plug.GetHashCode())
         {
             plugged = null;
+
+            if (OnUnplugged != null)
+                OnUnplugged(plug);
         }
     }
 }

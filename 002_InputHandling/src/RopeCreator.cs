@@ -116,7 +116,7 @@ public class RopeCreator : MonoBehaviour
         int count = 0;
 
         Vector3 NodeRelativePositionA = positionA;
-        Vector2 NodeRelativePositionB = positionB;
+        Vector3 NodeRelativePositionB = positionB;
 
         float sizeOfLinkRelative = sizeOfLink / Vector3.Distance(NodeRelativePositionA, NodeRelativePositionB);
 
@@ -213,6 +213,9 @@ public class RopeCreator : MonoBehaviour
 
         if (rb == null)
             rb = lowerNode.AddComponent<Rigidbody2D>();
+
+        if (holdingPoint == null)
+            return;
 
         //Creates the holding point rigidbody and the physics capabilities
         Rigidbody2D previousRigidBody = holdingPoint.GetComponent<Rigidbody2D>();

@@ -102,7 +102,7 @@ public class EditorToolsJobTests : TestWorld
     Near(new Vector2(0, 2), editor.interactablesContainer.Cast<Transform>().Single().position);
     Assert.Equal("0", number.text);
 
-    Program.Tap(0f, -3f);
+    Program.Tap(5f, -2f);                   // reopened over the hook: it stays open while the hook is dragged
     Assert.False(Program.Click("GEARRadialButton"));
     Assert.Equal(1, editor.interactablesContainer.childCount);
 
@@ -112,6 +112,8 @@ public class EditorToolsJobTests : TestWorld
     Assert.Equal(0, editor.interactablesContainer.childCount);
     Assert.Equal(1, game.services.playerData.inventory.GetAmount(INTERACTABLE_TYPE.GEAR, true));
     Assert.Equal("1", number.text);
+    Assert.True(Program.Click("GEARRadialButton"));
+    Assert.Equal(1, editor.interactablesContainer.childCount);
 
     Program.Tap(2f, -2f);                   // a terrain, hooked away with its nodes
     Program.Click("TerrainRadialButton");

@@ -177,4 +177,18 @@ public class MechanicsJobTests : TestWorld
     player.kicker.Reset();
     Assert.Equal(0f, kicker.rotation.eulerAngles.z, 1);
   }
+
+  [Fact]
+  public void ARopeLeftFreeAtItsTailHangsFromItsTipAlone()
+  {
+    Add("b1", -3f, 2f);
+    Add("w1", -3f, -1.5f, "WEIGHT");
+    Play();
+    player.ropeCreator.connectToPointA = false;  // the inspector's free tail
+    player.ropeCreator.CreateRope(player.interactablesContainer.GetChild(0).gameObject, new Vector3(-3f, -1f, 0f),
+                                  player.balloonsContainer.GetChild(0).gameObject, new Vector3(-3f, 1.5f, 0f), player.linksContainer.gameObject);
+    Transform rope = player.linksContainer.GetChild(0);
+    Assert.True(rope.GetComponentsInChildren<RopeNode>().Length > 2);
+    Assert.Null(rope.Find("Node 0").GetComponent<RopeNode>().targetTranform);
+  }
 }
