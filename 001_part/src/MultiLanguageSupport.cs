@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using System.Collections;
 using System.Xml;
@@ -24,7 +23,7 @@ public class MultiLanguageSupport : MonoBehaviour
 	SetLanguage(path, language);
 	if (!strings.ContainsKey(name))
 	    {
-		Debug.Log(RuntimeServices.op_Addition("The specified string does not exist: ", name));
+		Debug.Log("The specified string does not exist: " + name);
 		return String.Empty;
 	    }
 	string text = strings[name] as string;
@@ -40,20 +39,13 @@ public class MultiLanguageSupport : MonoBehaviour
 	XmlElement languageElement = document.DocumentElement[language];
 	if (languageElement != null)
 	    {
-		IEnumerator enumerator = languageElement.GetEnumerator();
-		while (enumerator.MoveNext())
+		foreach (XmlElement entry in languageElement)
 		    {
-			object current = enumerator.Current;
-			if (!(current is System.Xml.XmlElement))
-			    {
-				current = RuntimeServices.Coerce(current, typeof(System.Xml.XmlElement));
-			    }
-			XmlElement entry = (XmlElement)current;
 			strings.Add(entry.GetAttribute("name"), entry.InnerText);
 		    }
 	    }
 	else
-	    { Debug.LogError(RuntimeServices.op_Addition("The specified language does not exist: ", language)); }
+	    { Debug.LogError("The specified language does not exist: " + language); }
     }
     public virtual Hashtable GetStringHash(string path, string language)
     {
