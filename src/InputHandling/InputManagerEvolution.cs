@@ -270,7 +270,7 @@ namespace InputHandling
 		{
 			return frontMostTransform != null &&
 				   IsLongTouchDurationElapsed(touch) &&
-				   IsTouchPositionChangedSinceLastUpdate(touch) &&
+				   IsTouchStillInPlace(touch) &&
 				   !longTouchesNotified.Contains(touch);
 		}
 		bool IsLongTouchDurationElapsed(Touch touch)
@@ -278,7 +278,7 @@ namespace InputHandling
 			float elapsedTime = Time.time - touch.timestamp;
 			return elapsedTime >= longTouchDuration;
 		}
-		bool IsTouchPositionChangedSinceLastUpdate(Touch touch)
+		bool IsTouchStillInPlace(Touch touch)
 		{
 			return Vector3.Distance(touch.initialPosition, touch.currentPosition) <= 0.3f;
 		}
