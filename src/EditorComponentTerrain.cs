@@ -72,7 +72,7 @@ public class EditorComponentTerrain : EditorComponent, ITouch, ITouchLong
             clonedNode.transform.position = new Vector3(terrainView.path.pathVerts[i].x * terrainObject.transform.localScale.x,
                 terrainView.path.pathVerts[i].y * terrainObject.transform.localScale.y, 8);
 
-            clonedNode.transform.position = clonedNode.transform.position + base.transform.position - initialStaticOffset;
+            clonedNode.transform.position = clonedNode.transform.position + transform.position - initialStaticOffset;
             clonedNode.name = "Node " + clonedNode.transform.GetSiblingIndex();
             TerrainNodesEditor tne = clonedNode.GetComponent<TerrainNodesEditor>();
             tne.index = i;
@@ -247,7 +247,7 @@ public class EditorComponentTerrain : EditorComponent, ITouch, ITouchLong
 
     private void EnableNodeEdition()
     {
-        bool areNodesMoreThanMinimum = nodes.Keys.ToList().Where((n) => { return ((GameObject)n.gameObject).name.Contains("Addition") == false; }).Count() > 3;
+        bool areNodesMoreThanMinimum = nodes.Keys.ToList().Where((n) => { return n.gameObject.name.Contains("Addition") == false; }).Count() > 3;
         bool areNodesBelowMax = nodes.Count < 10;
 
         if (areNodesMoreThanMinimum || areNodesBelowMax)
