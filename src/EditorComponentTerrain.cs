@@ -176,7 +176,7 @@ public class EditorComponentTerrain : EditorComponent, ITouch, ITouchLong
 
         if (reasonOfInvalidPosition != string.Empty)
         {
-            ToastManager.Show(reasonOfInvalidPosition, 1.5f);
+            ToastManager.Show(reasonOfInvalidPosition, ToastManager.DefaultDuration);
         }
 
         UpdateTerrainCollider();

@@ -158,7 +158,7 @@ public class OwnCircusLevelSelectionView : LevelSelectionViewOnMap {
     }
 
     public void ShowUnavailableLocationMessage () {
-        ToastManager.Show (LabelLocalizationManager.GetLabel("error_location_unavailable"), 1.5f);
+        ToastManager.Show (LabelLocalizationManager.GetLabel("error_location_unavailable"), ToastManager.DefaultDuration);
     }
 
     public void OpenOwnCircusMenu () {
@@ -173,7 +173,7 @@ public class OwnCircusLevelSelectionView : LevelSelectionViewOnMap {
             callerToUnlockLocation.Initialize();
         } else {
             string message = LabelLocalizationManager.GetLabelWithInsertion("error_not_minimum_experience", progressionRestrictions.levelUnlocking[mapButtonIndexSelected].experience.ToString());
-            ToastManager.Show(message, 1.5f);
+            ToastManager.Show(message, ToastManager.DefaultDuration);
         }
     }
 
@@ -187,7 +187,7 @@ public class OwnCircusLevelSelectionView : LevelSelectionViewOnMap {
             CreateNewLevel();
             MainReferences.PresentationLayer.editor.SaveAndUploadLevelWithData(MainReferences.PresentationLayer.editor.currentLevelData);
         } else {
-            ToastManager.Show(LabelLocalizationManager.GetLabelWithInsertion("error_not_enough_currency", currency.name.ToString()), 1.5f);
+            ToastManager.Show(LabelLocalizationManager.GetLabelWithInsertion("error_not_enough_currency", currency.name.ToString()), ToastManager.DefaultDuration);
         }
     }
 
