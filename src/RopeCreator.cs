@@ -91,14 +91,14 @@ public class RopeCreator : MonoBehaviour
 
         CreateLineRenderer(wireKnot, wireMaterial);
 
-        var a = pointA.gameObject.GetComponent<Conductor>();
-        var b = pointB.gameObject.GetComponent<Conductor>();
+        var conductorA = pointA.gameObject.GetComponent<Conductor>();
+        var conductorB = pointB.gameObject.GetComponent<Conductor>();
 
-        if (a != null && b != null)
+        if (conductorA != null && conductorB != null)
         {
             Debug.Log("Time to connect your electrical system");
-            a.AddCurrent(b);
-            b.AddCurrent(a);
+            conductorA.AddCurrent(conductorB);
+            conductorB.AddCurrent(conductorA);
         }
 
         Reset();
@@ -174,12 +174,12 @@ public class RopeCreator : MonoBehaviour
         }
     }
 
-    private GameObject InstantiateKnot(GameObject knotPrefab, Vector3 position, string name, Transform parent, Rigidbody2D anchorPosition)
+    private GameObject InstantiateKnot(GameObject knotPrefab, Vector3 position, string name, Transform parent, Rigidbody2D anchorBody)
     {
         GameObject knot = Instantiate(knotPrefab, new Vector3(position.x, position.y, -1.2f), Quaternion.identity, parent) as GameObject;
         
         HingeJoint2D connection = knot.AddComponent<HingeJoint2D>();
-        connection.connectedBody = anchorPosition;
+        connection.connectedBody = anchorBody;
 
         return knot;
     }
