@@ -80,7 +80,7 @@ public class Ball : MonoBehaviour
 		
 		MainReferences.InputManager.OnTouchStart += OnTouchStart;
 
-		meshRenderer = (MeshRenderer) ball3DObject.GetComponent<MeshRenderer>();
+		meshRenderer = ball3DObject.GetComponent<MeshRenderer>();
 
 		activeState = normalBall;
 	}
@@ -244,7 +244,7 @@ public class Ball : MonoBehaviour
 	{
 		if(meshRenderer == null)
 		{
-			meshRenderer = (MeshRenderer) ball3DObject.GetComponent<MeshRenderer>();
+			meshRenderer = ball3DObject.GetComponent<MeshRenderer>();
 		}
 		
 		
