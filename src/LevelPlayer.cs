@@ -129,7 +129,7 @@ public class LevelPlayer : MonoBehaviour {
     }
     void LoadBalloonsData(LevelData levelData) {
         foreach(BalloonData balloonData in levelData.balloonsData) {
-            GameObject balloonSeed = (GameObject)Instantiate((GameObject) MainReferences.PrefabReferences.balloon, new Vector3(balloonData.positionData.X, balloonData.positionData.Y, 0), Quaternion.identity, balloonsContainer);
+            GameObject balloonSeed = (GameObject)Instantiate(MainReferences.PrefabReferences.balloon, new Vector3(balloonData.positionData.X, balloonData.positionData.Y, 0), Quaternion.identity, balloonsContainer);
             balloonSeed.transform.GetChild(0).localPosition = new Vector3(0, 0, -1.05f);
             balloonSeed.transform.GetChild(0).GetComponent<Balloon>().storedInstanceId = balloonData.identifier;
             LoadDecorationData(balloonData, balloonSeed.transform.GetChild(0).gameObject);
