@@ -51,7 +51,7 @@ public class ItemCraftingCard : MonoBehaviour {
         Wallet wallet          = MainReferences.PresentationLayer.services.wallet;
 
         if (wallet.GetByName(currency).value < Workshop.SpeedingUpPrice) {
-            ToastManager.Show(LabelLocalizationManager.GetLabelWithInsertion("error_not_enough_currency", LabelLocalizationManager.GetLabel(currency.ToString())), ToastManager.DefaultDuration);
+            ToastManager.Show(LabelLocalizationManager.GetLabelWithInsertion("error_not_enough_currency", LabelLocalizationManager.GetLabel(currency.ToString())), 1.5f);
             return;
         }
 

@@ -187,7 +187,7 @@ public class OwnCircusLevelSelectionView : LevelSelectionViewOnMap {
             CreateNewLevel();
             MainReferences.PresentationLayer.editor.SaveAndUploadLevelWithData(MainReferences.PresentationLayer.editor.currentLevelData);
         } else {
-            ToastManager.Show(LabelLocalizationManager.GetLabelWithInsertion("error_not_enough_currency", currency.name.ToString()), ToastManager.DefaultDuration);
+            ToastManager.Show(LabelLocalizationManager.GetLabelWithInsertion("error_not_enough_currency", currency.name.ToString()), 1.5f);
         }
     }
 
